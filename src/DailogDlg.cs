@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A plain panel that only uses BaseUI's show and hide.
+/// </summary>
+public class DailogDlg : BaseUI
+{
+}

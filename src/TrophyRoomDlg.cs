@@ -1,0 +1,118 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using XUtils;
+
+public class TrophyRoomDlg : BaseUI
+{
+    public Loaclize monthTxt;
+    public Image crown;
+    public Loaclize content;
+
+    public TrophyItem[] items;
+    int preitem;
+
+    private void Awake()
+    {
+        trans = transform;
+    }
+
+    public override void show(object body, Action showCompleteEvent)
+    {
+        base.show(body, showCompleteEvent);
+
+        init();
+    }   
+
+    /// <summary>
+    /// Item i is the month i months after the start month. Months up to the current one get daily
+    /// data; later months are cleared.
+    /// </summary>
+    void init()
+    {
+        DateTime d;
+        DateTime start = LocalDB.getStartMonth();
+        for (int i = 0; i < items.Length; i++)
+        {
+            d = start.AddMonths(i);
+            if (DateTime.Today.Year > d.Year || (DateTime.Today.Year == d.Year && DateTime.Today.Month >= d.Month))
+            {
+                items[i].Reset(Global.dailydata[i], OnItemClickCallback);
+            }
+            else
+            {
+                items[i].SetState(TrophyItem.State.None);
+            }
+        }
+
+        // Cleared so the first selection deselects nothing.
+        preitem = -1;
+        items[LocalDB.getCurDailyData()].OnClick();
+    }
+
+    public void OnItemClickCallback(TrophyItem item)
+    {
+        AudioPlayer.instance.playSound(Global.GameSound.button.ToString());
+
+        if(preitem >= 0)
+        {
+            items[preitem].ResetSelect();
+        }
+
+        preitem = item.id;
+
+        int complete = item.data.count;
+        int login = complete;
+        int month = DateTime.DaysInMonth(item.data.year, item.data.month);
+        int less;
+
+        // less counts completions still needed for the next tier at 7, 14 or 28. For example, 10
+        // gives sumup2 and 4; 28 or more gives 0.
+        if (complete < 7)
+        {
+            content.key = "sumup1";
+            less = 7 - complete;
+        }
+        else if (complete < 14)
+        {
+            content.key = "sumup2";
+            less = 14 - complete;
+        }
+        else if (complete < 28)
+        {
+            content.key = "sumup3";
+            less = 28 - complete;
+        }
+        else
+        {
+            content.key = "sumup4";
+            less = 0;
+        }
+
+        string cn = content.Get();
+        cn = cn.Replace("@1", login.ToString());
+        cn = cn.Replace("@2", month.ToString());
+        cn = cn.Replace("@3", less.ToString());
+        content.Text.text = cn;
+        content.gameObject.SetActive(true);
+
+        monthTxt.key = ((Month)item.data.month).ToString();
+        monthTxt.OnLocalize();
+
+        crown.sprite = Global.instance.crowns[item.data.cup];
+    }
+
+    public void OnDaily()
+    {
+        AudioPlayer.instance.playSound(Global.GameSound.button.ToString());
+        hide();
+
+        MsgFacade.sendMsg(MsgDefine.MsgID.ShowDailyDlg, (object)1);
+    }
+
+    public void OnClose()
+    {
+        AudioPlayer.instance.playSound(Global.GameSound.button.ToString());
+        hide();
+    }
+}
