@@ -28,7 +28,7 @@ public class BaseUI : MonoBehaviour
 
     private int count = 0;
 
-    public virtual void show(object body, Action showCompleteEvent)
+    public virtual void show(object body = null, Action showCompleteEvent = null)
     {
         // A null callback keeps any earlier pending one; a stored callback fires once and is then
         // cleared.

@@ -226,8 +226,8 @@ public class Card : MonoBehaviour
         anchor = cAnchor;
         initPos = pos;
         curPos = pos;
-        // Only cards placed on another card shake when they land.
-        if (cAnchor.anchorType == CardAnchor.Type.Card)
+        // Only cards placed on the columns shake when they land.
+        if (cAnchor.anchorType == CardAnchor.AnchorType.Generic)
         {
             isBound = true;
         }

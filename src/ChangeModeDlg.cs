@@ -9,7 +9,7 @@ public class ChangeModeDlg : BaseUI
     public GameObject change2Standard;
     public GameObject change2Vegas;
 
-    public override void show(object body, Action showCompleteEvent)
+    public override void show(object body = null, Action showCompleteEvent = null)
     {
         base.show(body, showCompleteEvent);
 

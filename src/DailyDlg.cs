@@ -226,8 +226,8 @@ public class DailyDlg : BasePopupUI
 		hide(false);
         if (Game.instance.getGameMode() == Game.GameMode.None)
             Game.instance.startNewGame((LocalDB.allwinning && !LocalDB.solitaireRuleVegas)
-                    ? Game.GameMode.Solitaire
-				                : (LocalDB.solitaireRuleVegas) ? Game.GameMode.SolitaireVegas : Game.GameMode.Klondike, string.Empty);
+                    ? Game.GameMode.Winning
+				                : (LocalDB.solitaireRuleVegas) ? Game.GameMode.VegasMode : Game.GameMode.Random, string.Empty);
 	}
 
 	public void OnGameClick()

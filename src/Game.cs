@@ -671,7 +671,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
             // The move had turned the card below face up, so raising the hidden count turns it
             // face down again.
             if (Global.intToBool(moveStep.unhide)) { //重新隐藏
-                fromAnchor.setHiddenCount(fromAnchor.getHiddenCount() + 1);
+                fromAnchor.setHiddenCount(fromAnchor.getHiddenCount() + 1, true);
             }
 
             // Gives back the deal pass that the move used up.

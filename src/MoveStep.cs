@@ -16,7 +16,7 @@ public class MoveStep
 	{
 
 	}
-    public MoveStep(int fromAnchor, int toAnchor, int count, bool isInvert, bool isUnhide, bool isAddDealCount, int score)
+    public MoveStep(int fromAnchor, int toAnchor, int count, bool isInvert, bool isUnhide, bool isAddDealCount = false, int score = 0)
     {
         fromAnchorIdx = fromAnchor;
         toAnchorIdx = toAnchor;

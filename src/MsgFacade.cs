@@ -12,7 +12,7 @@ public class MsgFacade {
     /**
      * send msg
      */
-    public static void sendMsg(MsgDefine.MsgID msgId, object body,Action action)
+    public static void sendMsg(MsgDefine.MsgID msgId, object body = null,Action action = null)
     {
         // Walks backwards so null entries can be removed during the loop without skipping
         // elements.

@@ -87,17 +87,17 @@ public class NoValidMoveDlg : BasePopupUI
     }
 
     /// <summary>
-    /// The toggle state is stored as 1 for on and 0 for off.
+    /// The toggle ("don't remind me") on stores 0, notice off; off stores 1, notice on.
     /// </summary>
     public void OnToggleChange(bool state)
     {
         if (state)
         {
-            LocalDB.updateNoValidNotice(1);
+            LocalDB.updateNoValidNotice(0);
         }
         else
         {
-            LocalDB.updateNoValidNotice(0);
+            LocalDB.updateNoValidNotice(1);
         }
     }
 

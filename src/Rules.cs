@@ -629,7 +629,7 @@ public abstract class Rules
                             int idx = i;
                             DelayInvoke.delayDo(() =>
                             {
-                                cardAnchors[idx + 6].unhideTopCard();
+                                cardAnchors[idx + 6].getTopCard().setHidden(false, true);
                             }, 0.06f);
                         }
                     }

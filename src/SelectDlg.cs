@@ -22,7 +22,7 @@ public class SelectDlg : BaseUI {
 
 	public Action onHideCallback;
 
-	public override void show( object body , Action showCompleteEvent) {
+	public override void show( object body = null , Action showCompleteEvent = null) {
 	
 		base.show (body , showCompleteEvent);
 

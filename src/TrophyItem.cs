@@ -95,8 +95,8 @@ public class TrophyItem : MonoBehaviour
         this.data = data;
         int cup = data.cup;
         this.callback = callback;
-        // Cup values map as 0 to Ing, 1 to Tong, 2 to Yin and 4 to Jin. Any other value, such as
-        // 3, leaves the previous state in place.
+        // Cup values map as 0 to Ing, 1 to Tong, 2 to Yin and 3 to Jin. Any other value leaves the
+        // previous state in place.
         if (cup == 0)
         {
             SetState(State.Ing);
@@ -109,7 +109,7 @@ public class TrophyItem : MonoBehaviour
         {
             SetState(State.Yin);
         }
-        else if (cup == 4)
+        else if (cup == 3)
         {
             SetState(State.Jin);
         }
