@@ -140,6 +140,7 @@ namespace SolitaireHost
         {
             Game.GameState st = s.Game.getCurState();
             if (st != Game.GameState.None && st != Game.GameState.Win) return false;
+            if (s.BottomPanel.enabled) return false;     // still sliding
             foreach (CardAnchor a in s.Anchors)
                 if (a.IsMoving || a.isShakingCard()) return false;
             return true;
@@ -295,7 +296,9 @@ namespace SolitaireHost
                 bar.Add(btn.interactable ? btn.name : btn.name + "(off)");
             if (!s.BottomPanel.gameObject.activeInHierarchy) bar.Clear();
             if (s.GameButtons["ShowBottom"].gameObject.activeInHierarchy) bar.Add("ShowBottom");
-            b.Append("bar: ").Append(string.Join(", ", bar)).Append('\n');
+            b.Append("bar: ").Append(string.Join(", ", bar));
+            if ((SceneBuilder.RT(s.BottomPanel).anchoredPosition - s.BottomPanel.hidePos).sqrMagnitude < 1) b.Append(" (bar hidden)");
+            b.Append('\n');
             IReadOnlyList<string> gui = Driver.GuiLabels;
             if (gui != null && gui.Count > 0)
             {

@@ -51,7 +51,7 @@ namespace SolitaireHost
                     Console.WriteLine(Commands.Help);
                     continue;
                 }
-                Console.WriteLine("> " + cmd);
+                if (Console.IsInputRedirected) Console.WriteLine("> " + cmd);
                 string output = commands.Run(cmd);
                 if (output != null) Console.WriteLine(output);
             }

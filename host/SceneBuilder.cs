@@ -68,6 +68,9 @@ namespace SolitaireHost
         public static SceneBuilder Build(SceneOptions o = null)
         {
             if (o == null) o = new SceneOptions();
+            // The message registry is static and compares by reference, so the Game of an earlier
+            // scene would keep getting messages after Reset destroyed it.
+            if ((object)Game.instance != null) MsgFacade.removeMediator(Game.instance);
             Driver.Reset();
             SceneBuilder s = new SceneBuilder();
             s.BuildAll(o);
@@ -79,16 +82,13 @@ namespace SolitaireHost
             // Objects outside the scene: the card prefab and the Resources placeholders.
             BuildAssets();
 
-            GameObject es = new GameObject("EventSystem");
-            es.SetActive(false);
+            GameObject es = Inactive("EventSystem");
             EventSystem = es.AddComponent<EventSystem>();
 
-            GameObject ap = new GameObject("AudioPlayer");
-            ap.SetActive(false);
+            GameObject ap = Inactive("AudioPlayer");
             AudioPlayer = ap.AddComponent<AudioPlayer>();
 
-            GameObject gl = new GameObject("Global");
-            gl.SetActive(false);
+            GameObject gl = Inactive("Global");
             Global = gl.AddComponent<Global>();
             Global.nums = Sprs("num_", 13);
             Global.crowns = Sprs("crown_", 4);
@@ -114,8 +114,7 @@ namespace SolitaireHost
             BuildBottomPanel();
             BuildDialogs(CanvasTransform);
 
-            GameObject aGo = new GameObject("A");
-            aGo.SetActive(false);
+            GameObject aGo = Inactive("A");
             A = aGo.AddComponent<A>();
             A.active = o.Celebrate.HasValue;
             A.animationtype = o.Celebrate.HasValue ? o.Celebrate.Value : AnimatorCtrl.Type.Circle;
@@ -140,12 +139,9 @@ namespace SolitaireHost
             A.mode = WrapMode.Loop;
 
             // Overlays (outside the canvas: the FPS button switches the canvas off and on).
-            AutoPlay = new GameObject("AutoPlay").AddComponent<AutoPlay>();
-            AutoPlay.gameObject.SetActive(false);
-            Fps = new GameObject("FPS").AddComponent<FPS>();
-            Fps.gameObject.SetActive(false);
-            DateTimeToString = new GameObject("DateTimeToString").AddComponent<DateTimeToString>();
-            DateTimeToString.gameObject.SetActive(false);
+            AutoPlay = Inactive("AutoPlay").AddComponent<AutoPlay>();
+            Fps = Inactive("FPS").AddComponent<FPS>();
+            DateTimeToString = Inactive("DateTimeToString").AddComponent<DateTimeToString>();
 
             // Wake: Global reads the EventSystem and sets up LocalDB, which Game's Awake reads;
             // Game wakes before its board (parent first).
@@ -172,6 +168,14 @@ namespace SolitaireHost
             DateTimeToString.gameObject.SetActive(true);
 
             if (o.Start) Driver.Step();
+        }
+
+        /// <summary>A scene root that wakes only when it is set active.</summary>
+        static GameObject Inactive(string name)
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            return go;
         }
 
         void BuildAssets()
@@ -366,6 +370,7 @@ namespace SolitaireHost
             b.undoEnable = Spr("undo_enable");
             QuitDaily = Btn("QuitDaily", panel.transform, b.quitDailyMode);
             b.quitDaily = (RectTransform)QuitDaily.transform;
+            QuitDaily.gameObject.SetActive(false);      // shown in daily games only
             Text mode = Label("GameMode", panel.transform);
             RT(mode).anchoredPosition = new Vector2(Screen.width / 2f, 60);
             b.gameMode = mode.gameObject.AddComponent<Loaclize>();

@@ -438,18 +438,17 @@ public class CardAnchor : MonoBehaviour
             else posY -= h;
         }
 
-        over_curPos = Vector2.zero;
+        curPos = over_curPos;
         if (cardCount > 0)
         {
             curPos = cardList[cardCount - 1].getCurPos();
         }
-        // On an empty pile curPos keeps whatever value it last held.
         return posX > curPos.x - w && posX < curPos.x + w && posY > curPos.y - h && posY < curPos.y + h;
     }
 
     public bool isOverCard(float posX, float posY)
     {
-        over_curPos = Vector2.zero;
+        curPos = over_curPos;
         if (cardCount > 0)
         {
             curPos = cardList[cardCount - 1].getCurPos();

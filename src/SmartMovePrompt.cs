@@ -55,8 +55,9 @@ public class SmartMovePrompt : MonoBehaviour
             }
         }
 
+        // The preview runs in unscaled time, so a dialog that stops the game clock cannot hold it.
         if (!showing) return;
-        elapsed += Time.deltaTime;
+        elapsed += Time.unscaledDeltaTime;
         float t = Mathf.Clamp01(elapsed / moveTime);
         for (int i = 0; i < shownCount; i++)
         {
