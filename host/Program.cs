@@ -56,6 +56,8 @@ namespace SolitaireHost
                 if (output != null) Console.WriteLine(output);
             }
             if (Driver.HasQuit) Console.WriteLine("the game has exited");
+            // Closing the host closes the app: PlayerPrefs are written as at any quit.
+            else Application.Quit();
             return 0;
         }
     }
