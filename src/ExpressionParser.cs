@@ -280,16 +280,13 @@ public abstract class ExpressionParser
             int _curIdx = GetOperator(_operator);
 
             // A '-' straight after the operator belongs to the right operand, e.g. "2*-3", so the
-            // neighbour searches skip one more list entry.
-            if (_curIdx + 1 <= _resChars.Length - 1 && _resChars[_curIdx + 1] == '-')
-            {
-                _isNegSign = true;
-            }
+            // search for the next operator skips one more list entry.
+            _isNegSign = _curIdx + 1 <= _resChars.Length - 1 && _resChars[_curIdx + 1] == '-';
 
             //cut the string
             if (_curIdx != 0)
             {
-                int _frontIdx = GetFrontOperatorFromCur(_curIdx, _isNegSign);
+                int _frontIdx = GetFrontOperatorFromCur(_curIdx, false);
 
                 if (_frontIdx != 0)
                 {

@@ -35,6 +35,7 @@ public abstract class SceneTest : IDisposable
     /// the game deals at once.</summary>
     protected static void KnownPlayer()
     {
+        LocalDB.Once();
         PlayerPrefs.SetInt("UpdateName", 1);
         PlayerPrefs.SetInt("HasName", 1);
         PlayerPrefs.SetInt("DailyPush", 0);
