@@ -9,7 +9,7 @@ public class AlphaGo
 {
     // Positions searched per shuffle, so that one try stays quick; a shuffle that needs more is
     // given up and the next one is tried.
-    const int NODE_LIMIT = 20000;
+    const int NODE_LIMIT = 10000;
 
     static AlphaGo alphaGo;
 
@@ -36,6 +36,7 @@ public class AlphaGo
 
     HashSet<ulong> seen = new HashSet<ulong>();
     List<int> moves = new List<int>();
+    bool[] reach = new bool[25];
     int nodes;
 
     // Move kinds, packed as kind | from << 4 | to << 12 | count << 16; from is a column or a talon
@@ -286,9 +287,9 @@ public class AlphaGo
         // Cards that the stock can bring to the top of the waste, to a foundation or a column:
         // with 1-card draw any of them, with 3-card draw the current top, every third card on
         // from there, and every third card after turning the waste back.
-        bool[] reach = new bool[25];
         if (draw3)
         {
+            Array.Clear(reach, 0, 25);
             reach[waste] = true;
             for (int p = waste; p < talonLen; )
             {
