@@ -347,8 +347,9 @@ namespace SolitaireHost
             GameObject panel = Node("BottomPanel", CanvasTransform);
             RectTransform rt = (RectTransform)panel.transform;
             rt.sizeDelta = new Vector2(Screen.width, 160);
-            // The panel's origin is the screen's left edge: the buttons go right from begainPos.
-            rt.anchoredPosition = new Vector2(-Screen.width / 2f, -880);
+            // The panel's origin is the screen's centre, so the left-handed layout (x mirrored)
+            // matches the swap of the end buttons.
+            rt.anchoredPosition = new Vector2(0, -880);
             panel.AddComponent<Image>();
             BottomPanel b = panel.AddComponent<BottomPanel>();
             BottomPanel = b;
@@ -356,7 +357,7 @@ namespace SolitaireHost
             b.up = upRt;
             b.hidePos = rt.anchoredPosition + new Vector2(0, -200);
             b.hidePosUp = upRt.anchoredPosition + new Vector2(0, -200);
-            b.begainPos = new Vector2(100, 0);
+            b.begainPos = new Vector2(-442, 0);
             b.setting = (RectTransform)GameButton("Setting", panel.transform).transform;
             Button daily = GameButton("Daily", panel.transform);
             b.daily = (RectTransform)daily.transform;

@@ -49,8 +49,8 @@ public class EvaluateDlg : BasePopupUI
     public void OnClose()
     {
         AudioPlayer.instance.playSound(Global.GameSound.button.ToString());
-        // Declining still deals a new game in the current mode.
-        Game.instance.startNewGame(Game.instance.getGameMode());
+        // Declining still deals a new game, in the mode the settings choose.
+        Game.instance.startNewGame(LocalDB.allwinning && !LocalDB.solitaireRuleVegas ? Game.GameMode.Winning : (LocalDB.solitaireRuleVegas ? Game.GameMode.VegasMode : Game.GameMode.Random));
         hide(false, null);
     }
 }

@@ -727,12 +727,11 @@ public sealed class LocalDB
     }
     #region 对局状态
     /// <summary>
-    /// Rewrites the current value unchanged, which persists the default of true when the key is
-    /// absent.
+    /// Toggles; the stored default is on, so the first call turns it off.
     /// </summary>
     public static void updateGameState()
     {
-        PlayerPrefs.SetInt(GAMESTATE, Global.boolToInt(getGameState()));
+        PlayerPrefs.SetInt(GAMESTATE, Global.boolToInt(!getGameState()));
     }
     public static bool getGameState()
     {
@@ -741,12 +740,11 @@ public sealed class LocalDB
     #endregion
     #region 累积计分状态
     /// <summary>
-    /// Rewrites the current value unchanged, which persists the default of false when the key is
-    /// absent.
+    /// Toggles; the stored default is off, so the first call turns it on.
     /// </summary>
     public static void updateVegasCumulation()
     {
-        PlayerPrefs.SetInt(VEGASCUMULATION, Global.boolToInt(getVegasCumulation()));
+        PlayerPrefs.SetInt(VEGASCUMULATION, Global.boolToInt(!getVegasCumulation()));
     }
     public static bool getVegasCumulation()
     {

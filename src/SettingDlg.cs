@@ -384,7 +384,7 @@ public class SettingDlg : BasePopupUI
 		}
 
 		AudioPlayer.instance.playSound (Global.GameSound.button.ToString ());
-		// Only redraws from the stored value; nothing is written to LocalDB here.
+		LocalDB.updateVegasCumulation();
 		setValue(vegasCumulationPanel, LocalDB.getVegasCumulation());
 	}
 }

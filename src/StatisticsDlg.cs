@@ -56,9 +56,8 @@ public class StatisticsDlg : BaseUI
             }
             else
             {
-                // Rounded to two decimals, then scaled and truncated: 2 wins in 3 plays gives
-                // 0.67, shown as 67%.
-                winRateText.text = (int)(System.Math.Round((winNum * 1f / playNum), 2) * 100) + "%";
+                // Rounded to a whole percent: 2 wins in 3 plays gives 67%.
+                winRateText.text = (int)System.Math.Round(winNum * 100f / playNum) + "%";
 
                 // Overview keeps the lower fastest time and fewest moves of the two modes, but the
                 // higher high score.
@@ -98,7 +97,7 @@ public class StatisticsDlg : BaseUI
             }
             else
             {
-                winRateText.text = (int)(System.Math.Round((winNum * 1f / playNum), 2) * 100) + "%";
+                winRateText.text = (int)System.Math.Round(winNum * 100f / playNum) + "%";
 
                 int time = LocalDB.getFastestWinTime(false);
                 fastestTimeText.text = Tools.convertToMinuteTime(time * 1000);
@@ -127,7 +126,7 @@ public class StatisticsDlg : BaseUI
             }
             else
             {
-                winRateText.text = (int)(System.Math.Round((winNum * 1f / playNum), 2) * 100) + "%";
+                winRateText.text = (int)System.Math.Round(winNum * 100f / playNum) + "%";
 
                 int time = LocalDB.getFastestWinTime(true);
                 fastestTimeText.text = Tools.convertToMinuteTime(time * 1000);
