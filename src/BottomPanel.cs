@@ -209,11 +209,9 @@ public class BottomPanel : BaseUI
     public bool isTodayDailyNotDone()
     {
         DateTime day = System.DateTime.Today;
-        DateTime start = LocalDB.getStartMonth();
-        if (Global.dailydata != null && Global.dailydata.Count > 0)
-            return (Global.dailydata[(day.Year - start.Year) * 12 + day.Month - start.Month].crowns[day.Day - 1] == 0);
-        // If no daily data is loaded, today counts as not done.
-        return true;
+        DailyOfMonthData data = Global.dailydata == null ? null : Global.dailydata.Find(d => d.year == day.Year && d.month == day.Month);
+        // With no record for this month yet, today counts as not done.
+        return data == null || data.crowns[day.Day - 1] == 0;
     }
 
     public void showRedPoint(bool show)

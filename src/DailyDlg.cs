@@ -110,7 +110,7 @@ public class DailyDlg : BasePopupUI
 			// This is the month offset from today. For example, data 2023-11 viewed in 2024-02
 			// gives 11 + (-1)*12 - 2 = -3 months.
 			firstDate = DateTime.Today.AddMonths(data.month+(data.year-toyear)*12-tomonth);
-			firstDate = firstDate.AddDays(-DateTime.DaysInMonth(firstDate.Year,firstDate.Month)+1);
+			firstDate = firstDate.AddDays(-firstDate.Day+1);
 			currenday = DateTime.DaysInMonth (firstDate.Year, firstDate.Month) ;
 
 		} else {

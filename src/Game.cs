@@ -970,7 +970,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
             // A crown is awarded only on the first win of a given day: 2 when that day is today, 1
             // for a past day. Replayed wins skip the count and the first-score submission.
             if (dailyData.crowns[Day - 1] == 0) {
-                if (Day == DateTime.Today.Day) {
+                if (new DateTime(dailyData.year, dailyData.month, Day) == DateTime.Today) {
                     dailyData.crowns[Day - 1] = 2;
                     bottomPanel.showRedPoint(false);
                 }

@@ -143,14 +143,14 @@ public class NetManager
 	
 	public static void SubmitFewestMoves(int index, long score, System.Action<string> listener)
 	{
-		if (score > myMove) return;
+		if (myMove > 0 && score > myMove) return;
 		IvyCloud.Instance.SubmitScore(Global.RANK_DATA_FEWESTMOVES_NAME + index, score, "[]", listener);
 		ResetIndex(0);
 	}
 	
 	public static void SubmitBestTime(int index, long score, System.Action<string> listener)
 	{
-		if (score > myTime) return;
+		if (myTime > 0 && score > myTime) return;
 		IvyCloud.Instance.SubmitScore(Global.RANK_DATA_SHORTTIME_NAME + index, score, "[]", listener);
 		ResetIndex(0);
 	}
@@ -241,10 +241,10 @@ public class NetManager
 		IvyCloud.Instance.RequestCloudLeaderBoardsData(Global.RANK_DATA_HIGHSCORE_NAME + index, begain, end, false, delegate(string json) {
 			SetHighScoreRankInfo(json);
 			i++;
-			// onResult runs for every response. Only the last one passes true and records the
-			// level.
-			onResult(i == num);
+			// onResult runs for every response. Only the last one records the level, then passes
+			// true.
 			if (i == num) ResetIndex(index);
+			onResult(i == num);
 		});
 	}
 
@@ -254,8 +254,8 @@ public class NetManager
 		IvyCloud.Instance.RequestCloudLeaderBoardsData(Global.RANK_DATA_FIRSTGAME_NAME + index, begain, end, false, delegate(string json) {
 			SetFirstGameRankInfo(json);
 			i++;
-			onResult(i == num);
 			if (i == num) ResetIndex(index);
+			onResult(i == num);
 		});
 	}
 
@@ -266,8 +266,8 @@ public class NetManager
 		IvyCloud.Instance.RequestCloudLeaderBoardsData(Global.RANK_DATA_FEWESTMOVES_NAME + index, begain, end, true, delegate(string json) {
 			SetFewestMovesRankInfo(json);
 			i++;
-			onResult(i == num);
 			if (i == num) ResetIndex(index);
+			onResult(i == num);
 		});
 	}
 
@@ -278,8 +278,8 @@ public class NetManager
 		IvyCloud.Instance.RequestCloudLeaderBoardsData(Global.RANK_DATA_SHORTTIME_NAME + index, begain, end, true, delegate(string json) {
 			SetFewestTimeRankInfo(json);
 			i++;
-			onResult(i == num);
 			if (i == num) ResetIndex(index);
+			onResult(i == num);
 		});
 	}
 

@@ -78,6 +78,7 @@ public abstract class SceneTest : IDisposable
         Set(typeof(Global), "playerName", string.Empty);
         ((System.Collections.IList)typeof(MsgFacade).GetField("mediators", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         Set(typeof(NetManager), "index", 0);
+        foreach (string f in new[] { "myScore", "myMove", "myTime" }) Set(typeof(NetManager), f, 0);
         Set(typeof(CardAnchor), "cardScoreIdx", 0);
         Set(typeof(AnimatorCtrl), "_instance", null);
         Set(typeof(A), "_instance", null);
