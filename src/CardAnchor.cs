@@ -331,9 +331,10 @@ public class CardAnchor : MonoBehaviour
         unhide = preAnchor.unhideTopCard();
         if (preAnchor.anchorType == AnchorType.DealTo) preAnchor.resetAllCardPos(null, false, 1);
 
-        // The score is applied here to the history entry and again below, using the same add and
-        // pop sum.
-        Game.instance.pushHistory(new MoveStep(Game.instance.getAnchorIdx(preAnchor), Game.instance.getAnchorIdx(this), movingCardCount, false, unhide, false, Game.instance.CalScore(getAddCardScore() + preAnchor.getPopCardScore())));
+        // The history entry keeps the score applied below: CalScore sees the new entry both times.
+        MoveStep step = new MoveStep(Game.instance.getAnchorIdx(preAnchor), Game.instance.getAnchorIdx(this), movingCardCount, false, unhide, false, 0);
+        Game.instance.pushHistory(step);
+        step.score = Game.instance.CalScore(getAddCardScore() + preAnchor.getPopCardScore());
         for (int i = 0; i < movingCardCount; i++)
         {
             addCard(moving_cardList[i], null);

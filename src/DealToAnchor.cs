@@ -54,9 +54,9 @@ public class DealToAnchor : CardAnchor
         // stacked slot as well.
         setCardPos(cardCount - 5, null);
         setCardPos(cardCount - 4, null);
-        setCardPos(cardCount - 3, () => { card.setSlowMoveSpeed(); });
-        setCardPos(cardCount - 2, () => { card.setSlowMoveSpeed(); });
-        setCardPos(cardCount - 1, () => { card.setSlowMoveSpeed(); });
+        setCardPos(cardCount - 3, null);
+        setCardPos(cardCount - 2, null);
+        setCardPos(cardCount - 1, null);
     }
 
     public override bool canBuildCard(Card card)

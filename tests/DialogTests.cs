@@ -13,11 +13,9 @@ using Xunit;
 
 public class DialogTests : SceneTest
 {
-    // SceneTest.KnownPlayer's keys are wiped by LocalDB.Once on a first launch; Once first keeps them.
     // Stored data to start with (seed) is saved, as the scene's start reads it from disk.
     static void Player(Action seed = null)
     {
-        LocalDB.Once();
         KnownPlayer();
         seed?.Invoke();
         PlayerPrefs.Save();

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class StartTests : SceneTest
+public class StartTests : BoardTest
 {
     [Fact]
     public void NewProfileAsksForANameAndDealsAFreshGame()
@@ -18,6 +18,38 @@ public class StartTests : SceneTest
         Assert.Equal("0", S.ScoreText.text);
         Assert.Equal("0", S.MoveText.text);
         Assert.Equal("00:00", S.TimerText.text);
+        Assert.Empty(Driver.Errors);
+    }
+
+    // Job 1 (and job 10's exit in the settings): a saved game is resumed, not dealt anew.
+    [Fact]
+    public void ASavedUnfinishedGameIsResumedInsteadOfANewDeal()
+    {
+        Known();
+        Start();
+        Run("drag 12 6 6", "tap 0", "click Setting", "click Exit");
+        Assert.True(Open(S.QuitDlg));
+        string board = Board();
+        Restart();
+        Assert.Equal(board, Board());
+        Assert.Equal(1, LocalDB.getPlayCount(false));
+        Assert.False(Open(S.InputNameDlg));
+        Assert.Empty(Driver.Errors);
+    }
+
+    // Job 1: on a new day with the daily reminder on, the calendar opens before any deal.
+    [Fact]
+    public void NewDayWithTheDailyReminderOnOpensTheCalendarFirst()
+    {
+        Known();
+        PlayerPrefs.SetInt("DailyPush", 1);
+        PlayerPrefs.Save();
+        Start();
+        Assert.True(Open(S.DailyDlg));
+        Assert.Equal(0, Anchor(0).getCardCount() + Anchor(6).getCardCount());
+        Restart();
+        Assert.False(Open(S.DailyDlg));
+        Assert.Equal(24, Anchor(0).getCardCount());
         Assert.Empty(Driver.Errors);
     }
 }
