@@ -115,12 +115,7 @@ namespace UnityEngine
         // first move begins the drag, every move drags.
         public static void PointerMove(Vector2 screen, GameObject over = null)
         {
-            if (pressed == null) return;
-            pointer.delta = screen - pointer.position;
-            pointer.position = screen;
-            pointer.pointerEnter = over ?? pressed;
-            SetPointer(screen);
-            Hover(pointer.pointerEnter);
+            if (!MoveTo(screen, over)) return;
             if (dragHandler == null) return;
             if (!pointer.dragging)
             {
@@ -130,17 +125,25 @@ namespace UnityEngine
             Send<IDragHandler>(dragHandler, h => h.OnDrag(pointer));
         }
 
-        // Releases the pointer at screen over `over` (the pressed target when null): pointer up to
-        // the pressed handler, a click when released over the pressed object's click handler
-        // without a drag, end of the drag, then the pointer leaves (as a finger lifting).
-        public static void PointerUp(Vector2 screen, GameObject over = null)
+        // The pressed pointer goes to screen over `over` (the pressed target when null); false
+        // when nothing is pressed.
+        static bool MoveTo(Vector2 screen, GameObject over)
         {
-            if (pressed == null) return;
+            if (pressed == null) return false;
             pointer.delta = screen - pointer.position;
             pointer.position = screen;
             pointer.pointerEnter = over ?? pressed;
             SetPointer(screen);
             Hover(pointer.pointerEnter);
+            return true;
+        }
+
+        // Releases the pointer at screen over `over` (the pressed target when null): pointer up to
+        // the pressed handler, a click when released over the pressed object's click handler
+        // without a drag, end of the drag, then the pointer leaves (as a finger lifting).
+        public static void PointerUp(Vector2 screen, GameObject over = null)
+        {
+            if (!MoveTo(screen, over)) return;
             Send<IPointerUpHandler>(pressHandler, h => h.OnPointerUp(pointer));
             if (!pointer.dragging && clickHandler != null && Handler<IPointerClickHandler>(pointer.pointerEnter) == clickHandler)
                 Send<IPointerClickHandler>(clickHandler, h => h.OnPointerClick(pointer));

@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class DailyTests : SceneTest
+public class DailyTests : BoardTest
 {
     static readonly DateTime Today = DateTime.Today;
     static readonly DateTime Prev = new DateTime(Today.Year, Today.Month, 1).AddMonths(-1);
@@ -61,13 +61,6 @@ public class DailyTests : SceneTest
     string Txt(string path) { return Find(path).GetComponent<Text>().text; }
 
     bool Shown(string path) { return Find(path) != null; }
-
-    /// <summary>Every card of the layout (face-down ones too), anchor by anchor.</summary>
-    string Deal()
-    {
-        return string.Join("|", Enumerable.Range(0, 13).Select(a =>
-            string.Concat(Anchor(a).getAllCards().Take(Anchor(a).getCardCount()).Select(c => c.getValue() + "hsdc".Substring(c.getSuit(), 1)))));
-    }
 
     Game.GameMode Mode { get { return S.Game.getGameMode(); } }
 
@@ -171,13 +164,13 @@ public class DailyTests : SceneTest
         Run("click Daily", "click StartPlay");
         Assert.Equal(Game.GameMode.Daily, Mode);
         Assert.True(S.QuitDaily.gameObject.activeSelf);
-        string deal = Deal();
+        string deal = Cards();
         Assert.Equal(24, Anchor(0).getCardCount());
 
         Run("tap 0", "click Game");         // daily options: play again deals the same cards afresh
         Assert.True(S.DailyOptionDlg.gameObject.activeSelf);
         Run("click PlayAgain");
-        Assert.Equal(deal, Deal());
+        Assert.Equal(deal, Cards());
         Assert.Equal("0", S.MoveText.text);
         Run("click Game", "click DailyOptionDlg/Resume");
         Assert.False(S.DailyOptionDlg.gameObject.activeSelf);
@@ -192,12 +185,12 @@ public class DailyTests : SceneTest
         Assert.True(S.DailyDlg.gameObject.activeSelf && !S.DailyOptionDlg.gameObject.activeSelf);
         Assert.Equal(Today.Day.ToString(), Txt("DailyDlg/CurDay"));
         Run("click Play");
-        Assert.Equal(deal, Deal());
+        Assert.Equal(deal, Cards());
 
         Run("click QuitDaily", "click DailyQuitDlg/Exit", "click LeftArrow");
         Run("click " + DayCell(PastDay), "click Play");
         Assert.Equal(Game.GameMode.Daily, Mode);
-        Assert.NotEqual(deal, Deal());      // another date, another deal
+        Assert.NotEqual(deal, Cards());      // another date, another deal
 
         // Made again from the date alone (no stored deal left), on the next launch.
         string name = "Solitaire" + Today.ToString(Global.format) + "True.txt";
@@ -205,7 +198,7 @@ public class DailyTests : SceneTest
         File.Delete(Path.Combine(Application.persistentDataPath, "Daily", name));
         Restart();
         Run("click Daily", "click StartPlay");
-        Assert.Equal(deal, Deal());
+        Assert.Equal(deal, Cards());
         Assert.Empty(Driver.Errors);
     }
 

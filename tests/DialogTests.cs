@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using XUtils;
 using Xunit;
 
-public class DialogTests : SceneTest
+public class DialogTests : BoardTest
 {
     // Stored data to start with (seed) is saved, as the scene's start reads it from disk.
     static void Player(Action seed = null)
@@ -19,13 +19,6 @@ public class DialogTests : SceneTest
         KnownPlayer();
         seed?.Invoke();
         PlayerPrefs.Save();
-    }
-
-    // Every card of anchors 0-12 with its value and suit, face down ones too: tells one deal from another.
-    string Board()
-    {
-        return string.Join("|", Enumerable.Range(0, 13).Select(i =>
-            string.Join(" ", Anchor(i).getAllCards().Take(Anchor(i).getCardCount()).Select(c => c.getValue() + "/" + c.getSuit()))));
     }
 
     // Puts the dealt cards on the foundations by suit (as TestAnimationInit does), the King of clubs
@@ -52,8 +45,6 @@ public class DialogTests : SceneTest
         for (int i = 0; i < 30 && !Open(S.NewRecordDlg) && !Open(S.WinDlg); i++) Run("wait 1");
     }
 
-    static bool Open(Component dlg) { return dlg.gameObject.activeInHierarchy; }
-
     static string Txt(Component parent, string path) { return parent.transform.Find(path).GetComponent<Text>().text; }
 
     string Mode { get { return S.BottomPanel.gameMode.Text.text; } }
@@ -79,17 +70,17 @@ public class DialogTests : SceneTest
     {
         Player();
         Start();
-        string deal = Board();
+        string deal = Cards();
         Run("tap 0", "click Game");
         Assert.True(S.GameOptionDlg.tapTip.activeSelf && S.GameOptionDlg.close.activeSelf && S.GameOptionDlg.winningDeal.interactable);
 
         Run("click RestartGame");
         Assert.False(Open(S.GameOptionDlg));
-        Assert.Equal(deal, Board());
+        Assert.Equal(deal, Cards());
         Assert.Equal("0", S.MoveText.text);
 
         Run("click Game", "click StartNewGame");
-        Assert.NotEqual(deal, Board());
+        Assert.NotEqual(deal, Cards());
         Assert.Equal(24, Anchor(0).getCardCount());
         Assert.Equal("Random deal", Mode);
 
@@ -230,7 +221,7 @@ public class DialogTests : SceneTest
     {
         Player();
         Start();
-        string deal = Board();
+        string deal = Cards();
         Run("click Setting", "click AllWinning");
         Assert.Equal("on", Sw("AllWinning"));
         Assert.Equal("locked", Sw("VegasCumulation"));
@@ -244,7 +235,7 @@ public class DialogTests : SceneTest
         Assert.Equal("on", Sw("VegasCumulation"));
         Assert.Equal(1, PlayerPrefs.GetInt("VegasCumulation"));
         Assert.Equal(1, PlayerPrefs.GetInt("vegasSoli"));
-        Assert.Equal(deal, Board());
+        Assert.Equal(deal, Cards());
         Run("click AllWinning");                    // locked: no change
         Assert.True(LocalDB.allwinning);
         Assert.Equal("locked", Sw("AllWinning"));
@@ -253,7 +244,7 @@ public class DialogTests : SceneTest
         Assert.True(S.ChangeModeDlg.change2Standard.activeSelf && !S.ChangeModeDlg.change2Vegas.activeSelf);
         Run("click ChangeModeDlg/StartNewGame");    // back to standard, always-winnable deal
         Assert.False(Open(S.SettingDlg));
-        Assert.NotEqual(deal, Board());
+        Assert.NotEqual(deal, Cards());
         Assert.Equal("Winnable deal", Mode);
         Assert.Equal("0", S.ScoreText.text);
         Assert.Equal(0, PlayerPrefs.GetInt("vegasSoli"));
@@ -273,7 +264,7 @@ public class DialogTests : SceneTest
         Player();
         Start();
         Run("tap 0");
-        string board = Board();
+        string board = Cards();
         Run("click Setting", "click Exit");
         Assert.True(Open(S.QuitDlg));
         Assert.NotNull(LocalDB.getAnchorData(Rules.RuleType.Solitaire));
@@ -286,7 +277,7 @@ public class DialogTests : SceneTest
         Assert.True(Driver.HasQuit);
 
         Restart();
-        Assert.Equal(board, Board());
+        Assert.Equal(board, Cards());
         Assert.Equal("1", S.MoveText.text);
         Assert.Empty(Driver.Errors);
     }
