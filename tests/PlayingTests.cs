@@ -265,6 +265,15 @@ public class PlayingTests : BoardTest
         Assert.True(Open(S.NoValidMoveDlg));
         Assert.Contains("buttons: Replay, NewGame, Winning, Close", shown);
         Assert.Contains("toggles: NoNotice=off", shown);
+        Run("click Winning");               // a winnable deal instead
+        Assert.False(Open(S.NoValidMoveDlg));
+        Assert.Equal(Game.GameMode.Winning, S.Game.getGameMode());
+        Assert.Equal(24, Anchor(0).getCardCount());
+        NoMoveLayout();
+        Run("click Hint", "click Replay");  // the same deal again from its start
+        Assert.False(Open(S.NoValidMoveDlg));
+        Assert.Equal(24, Anchor(0).getCardCount());
+        Assert.Equal("0", S.MoveText.text);
         Assert.Empty(Driver.Errors);
     }
 
