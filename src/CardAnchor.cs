@@ -439,7 +439,7 @@ public class CardAnchor : MonoBehaviour
             else posY -= h;
         }
 
-        curPos = over_curPos;
+        curPos = Vector2.zero;
         if (cardCount > 0)
         {
             curPos = cardList[cardCount - 1].getCurPos();
@@ -449,7 +449,7 @@ public class CardAnchor : MonoBehaviour
 
     public bool isOverCard(float posX, float posY)
     {
-        curPos = over_curPos;
+        curPos = Vector2.zero;
         if (cardCount > 0)
         {
             curPos = cardList[cardCount - 1].getCurPos();

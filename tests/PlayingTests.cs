@@ -150,7 +150,7 @@ public class PlayingTests : BoardTest
     {
         Known();
         Start();
-        Lay("2:0:Ah", "6:0:Kh", "7:1:9d Qs Jh", "8:0:2h", "9:1:4c Ks");
+        Lay("2:0:Ah", "6:0:Kh", "7:1:9d Qs Jh", "8:0:2h", "9:1:4c Ks", "10:0:Qd Jc 10d 9c 8d 7c 6d 5c", "11:0:Kc");
         Run("drag 7 1 6");
         Assert.Equal("Kh Qs Jh", Pile(6));
         Assert.False(CardOf("9d").getHidden());
@@ -169,6 +169,9 @@ public class PlayingTests : BoardTest
         Assert.Equal("9d", Pile(7));
         Assert.Equal("25", S.ScoreText.text);
         Assert.Equal("3", S.MoveText.text);
+        Run("drag 10 0 8", "drag 11 0 10");     // a King onto a column just emptied of a long run
+        Assert.Equal("Ks Qd Jc 10d 9c 8d 7c 6d 5c", Pile(8));
+        Assert.Equal("Kc", Pile(10));
         Assert.Empty(Driver.Errors);
     }
 
