@@ -141,6 +141,7 @@ public class PlayingTests : BoardTest
             Assert.Contains("deals left: " + left, Run("tap 0"));
         }
         Assert.Equal(0, Anchor(0).getCardCount());
+        Assert.Empty(Driver.Errors);
     }
 
     // Job 3: drops of a card and of a run, King on an empty column, Ace pile; the uncovered card

@@ -14,6 +14,7 @@ public class StartTests : BoardTest
         {
             Assert.Equal(col + 1, Anchor(6 + col).getCardCount());
             Assert.Equal(col, Anchor(6 + col).getHiddenCount());
+            Assert.False(Anchor(6 + col).getTopCard().getHidden());     // the top card turned up
         }
         Assert.Equal("0", S.ScoreText.text);
         Assert.Equal("0", S.MoveText.text);
