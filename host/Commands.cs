@@ -292,9 +292,8 @@ namespace SolitaireHost
 
             // The bottom bar (and the tab that hides it).
             List<string> bar = new List<string>();
-            foreach (Button btn in s.BottomPanel.GetComponentsInChildren<Button>())
-                bar.Add(btn.interactable ? btn.name : btn.name + "(off)");
-            if (!s.BottomPanel.gameObject.activeInHierarchy) bar.Clear();
+            if (s.BottomPanel.gameObject.activeInHierarchy)
+                foreach (Button btn in s.BottomPanel.GetComponentsInChildren<Button>()) bar.Add(ButtonName(btn));
             if (s.GameButtons["ShowBottom"].gameObject.activeInHierarchy) bar.Add("ShowBottom");
             b.Append("bar: ").Append(string.Join(", ", bar));
             if ((SceneBuilder.RT(s.BottomPanel).anchoredPosition - s.BottomPanel.hidePos).sqrMagnitude < 1) b.Append(" (bar hidden)");
@@ -307,6 +306,11 @@ namespace SolitaireHost
                 b.Append('\n');
             }
             return b.ToString();
+        }
+
+        static string ButtonName(Button btn)
+        {
+            return btn.interactable ? btn.name : btn.name + "(off)";
         }
 
         static string DealsLeft(SceneBuilder s)
@@ -337,7 +341,7 @@ namespace SolitaireHost
             if (text != null && !string.IsNullOrEmpty(text.text) && t.GetComponentInParent<InputField>() == null)
                 texts.Add(text.text.Replace("\n", " / "));
             Button btn = t.GetComponent<Button>();
-            if (btn != null) buttons.Add(btn.interactable ? t.name : t.name + "(off)");
+            if (btn != null) buttons.Add(ButtonName(btn));
             Toggle tg = t.GetComponent<Toggle>();
             if (tg != null) toggles.Add(t.name + "=" + (tg.isOn ? "on" : "off"));
             InputField input = t.GetComponent<InputField>();

@@ -371,7 +371,7 @@ namespace SolitaireHost
             CardBackDlg.items[CardBackCount - 1].gameObject.SetActive(false);
             CardFaceDlg = s.cardFaceDlg = Chooser("CardFaceDlg", "Card face", t, SelectDlg.Type.CardFace, CardFaceCount, i => "CardFace" + i);
             ThemeDlg = s.themeDlg = Chooser("ThemeDlg", "Theme", t, SelectDlg.Type.Theme, ThemeCount, i => "Theme" + i);
-            LanguageDlg = s.languageDlg = Chooser("LanguageDlg", "Language", t, SelectDlg.Type.Language, LanguageCount, i => Localization.knownLanguages[i]);
+            LanguageDlg = s.languageDlg = Chooser("LanguageDlg", "Language", t, SelectDlg.Type.Language, Localization.knownLanguages.Length, i => Localization.knownLanguages[i]);
         }
 
         // A chooser: one ToggleItem per choice (item index = id) in a scroll list, and Cancel.

@@ -14,8 +14,6 @@ namespace SolitaireHost
         public AnimatorCtrl.Type? Celebrate;
         /// <summary>The animation's variant (CircleAnimator.Type or FourCircleAnimator.Type).</summary>
         public int Variant;
-        /// <summary>Step one frame at the end so every Start runs (the game deals or resumes).</summary>
-        public bool Start = true;
     }
 
     public partial class SceneBuilder
@@ -25,7 +23,6 @@ namespace SolitaireHost
         public const int CardBackCount = 5;   // LocalDB default id 3; id 4 is the reward
         public const int CardFaceCount = 6;   // LocalDB default id 5
         public const int ThemeCount = 6;      // LocalDB default id 5
-        public static int LanguageCount { get { return Localization.knownLanguages.Length; } }
 
         // Board geometry in canvas units (one unit is one screen pixel; the canvas is centred on
         // the origin). Seven columns 150 apart; the top row (stock, waste, foundations) sits more
@@ -96,8 +93,7 @@ namespace SolitaireHost
                 new Keyframe(3, -12), new Keyframe(4, 12), new Keyframe(5, -6), new Keyframe(6, 0));
 
             // The canvas stays inactive while it is filled, so nothing under it wakes early.
-            GameObject canvasGo = NewRect("Canvas");
-            canvasGo.SetActive(false);
+            GameObject canvasGo = Node("Canvas", null, false);
             CanvasTransform = canvasGo.transform;
             ((RectTransform)CanvasTransform).sizeDelta = new Vector2(Screen.width, Screen.height);
             Canvas = canvasGo.AddComponent<Canvas>();
@@ -167,7 +163,7 @@ namespace SolitaireHost
             Fps.gameObject.SetActive(true);
             DateTimeToString.gameObject.SetActive(true);
 
-            if (o.Start) Driver.Step();
+            Driver.Step();
         }
 
         /// <summary>A scene root that wakes only when it is set active.</summary>
@@ -389,14 +385,9 @@ namespace SolitaireHost
 
         // ---- shared UI helpers (the dialogs part uses them too) ----
 
-        static GameObject NewRect(string name)
-        {
-            return new GameObject(name, typeof(RectTransform));
-        }
-
         public GameObject Node(string name, Transform parent, bool active = true)
         {
-            GameObject go = NewRect(name);
+            GameObject go = new GameObject(name, typeof(RectTransform));
             if (!active) go.SetActive(false);
             if (parent != null) go.transform.SetParent(parent, false);
             return go;

@@ -15,7 +15,6 @@ public class AudioPlayer : MonoBehaviour
 
     private Dictionary<string, AudioSource> sounds = new Dictionary<string, AudioSource>();
     private AudioSource music;
-    private bool soundOn = true;
 
     static AudioPlayer()
     {
@@ -39,7 +38,7 @@ public class AudioPlayer : MonoBehaviour
     public void playSound(string name)
     {
         AudioSource source;
-        if (soundOn && sounds.TryGetValue(name, out source))
+        if (sounds.TryGetValue(name, out source) && !source.mute)
         {
             source.Play();
         }
@@ -83,7 +82,6 @@ public class AudioPlayer : MonoBehaviour
 
     public void updateSoundState(bool on)
     {
-        soundOn = on;
         foreach (AudioSource source in sounds.Values)
         {
             source.mute = !on;

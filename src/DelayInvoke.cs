@@ -14,8 +14,8 @@ public static class DelayInvoke
     private static Runner runner;
 
     /// <summary>
-    /// The coroutine runs on a hidden runner object that is made again when a new scene has
-    /// destroyed the old one.
+    /// The coroutine runs on a runner object of its own that outlives scene loads and is made
+    /// again once it has been destroyed.
     /// </summary>
     public static void delayDo(Action action, float seconds)
     {

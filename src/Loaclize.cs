@@ -16,10 +16,7 @@ public class Loaclize : MonoBehaviour
 
     void OnEnable()
     {
-        if (Text != null)
-        {
-            OnLocalize();
-        }
+        OnLocalize();
     }
 
     public string Get()

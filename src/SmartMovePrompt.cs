@@ -12,45 +12,49 @@ using UnityEngine;
 /// </summary>
 public class SmartMovePrompt : MonoBehaviour
 {
-    /// <summary>
-    /// Preview cards, children of this object, drawn above the table. When left empty, 13 are
-    /// made from Game.instance.cardPrefab on first use (the longest run that can move).
-    /// </summary>
-    public Card[] previewCards;
-    public float moveTime = 0.5f;
-    public float holdTime = 0.3f;
+    const float moveTime = 0.5f;
+    const float holdTime = 0.3f;
 
     // The current hint, kept until the next hint or until the prompt is taken away.
-    public bool showing;
     public bool pointingStock;
     public PromptInfo curPrompt;
     public CardAnchor promptFrom;
     public CardAnchor promptTo;
     public int promptCardIdx = -1;
     public int promptRunStart = -1;
-    public int promptIdx;
-    public int promptCount;
+
+    // Whether the preview of the hint is running.
+    public bool showing
+    {
+        get { return shownCount > 0; }
+    }
+
+    // The next of the possible moves to show.
+    int promptIdx;
 
     // Deal-pile taps since the last real move.
-    public int note;
+    int note;
 
+    // Preview cards, children of this object, drawn above the table: 13 (the longest run that can
+    // move) made from Game.instance.cardPrefab on first use.
+    Card[] previewCards;
     List<PromptInfo> infos = new List<PromptInfo>();
     Vector3[] fromPos;
     Vector3[] toPos;
+    // The preview cards on show; none while no preview runs.
     int shownCount;
     float elapsed;
     bool holdsState;
-    bool canNote;
+    // Time left before the notes are judged; none while nothing is waiting.
     float noteWait;
 
     void Update()
     {
-        if (canNote)
+        if (noteWait > 0)
         {
             noteWait -= Time.deltaTime;
             if (noteWait <= 0)
             {
-                canNote = false;
                 checkNotes();
             }
         }
@@ -126,7 +130,6 @@ public class SmartMovePrompt : MonoBehaviour
     /// </summary>
     public void SetCanNote()
     {
-        canNote = true;
         noteWait = 0.3f;
     }
 
@@ -156,7 +159,7 @@ public class SmartMovePrompt : MonoBehaviour
         if (rules == null || rules.isWin()) return;
 
         rules.checkPrompt(ref infos);
-        promptCount = infos.Count;
+        int promptCount = infos.Count;
         if (promptCount > 0)
         {
             showMove(infos[promptIdx % promptCount], withDialog);
@@ -295,20 +298,16 @@ public class SmartMovePrompt : MonoBehaviour
 
     void makePreview()
     {
-        if (previewCards == null || previewCards.Length == 0)
+        if (previewCards != null) return;
+        previewCards = new Card[13];
+        fromPos = new Vector3[previewCards.Length];
+        toPos = new Vector3[previewCards.Length];
+        for (int i = 0; i < previewCards.Length; i++)
         {
-            previewCards = new Card[13];
-            for (int i = 0; i < previewCards.Length; i++)
-            {
-                previewCards[i] = Game.instance.getCard();
-                previewCards[i].setParent(transform);
-                previewCards[i].gameObject.SetActive(false);
-            }
-        }
-        if (fromPos == null || fromPos.Length != previewCards.Length)
-        {
-            fromPos = new Vector3[previewCards.Length];
-            toPos = new Vector3[previewCards.Length];
+            previewCards[i] = Game.instance.getCard();
+            previewCards[i].setParent(transform);
+            previewCards[i].setAcceptRaycast(false);
+            previewCards[i].gameObject.SetActive(false);
         }
     }
 
@@ -317,9 +316,7 @@ public class SmartMovePrompt : MonoBehaviour
         Card c = previewCards[i];
         c.gameObject.SetActive(true);
         c.init(value, suit);
-        c.setParent(transform);
         c.gameObject.name = "HintCard" + i;
-        c.setAcceptRaycast(false);
         c.setHidden(back);
         c.getTrans().SetAsLastSibling();
         c.getTrans().position = fromPos[i];
@@ -328,7 +325,6 @@ public class SmartMovePrompt : MonoBehaviour
     void startPreview(bool holdState)
     {
         elapsed = 0;
-        showing = true;
         // The Hint button holds input in MovePrompt until the preview is over; the idle hint
         // leaves the player free.
         if (holdState && Game.instance.getCurState() == Game.GameState.None)
@@ -340,14 +336,10 @@ public class SmartMovePrompt : MonoBehaviour
 
     void hidePreview()
     {
-        if (showing)
+        for (int i = 0; i < shownCount; i++)
         {
-            for (int i = 0; i < shownCount; i++)
-            {
-                previewCards[i].gameObject.SetActive(false);
-            }
+            previewCards[i].gameObject.SetActive(false);
         }
-        showing = false;
         shownCount = 0;
         if (holdsState && Game.instance.getCurState() == Game.GameState.MovePrompt)
         {

@@ -2,7 +2,4 @@
 // nothing from it, so the namespace just has to exist.
 namespace DG.Tweening
 {
-    internal static class DOTweenNamespace
-    {
-    }
 }

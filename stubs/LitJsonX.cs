@@ -8,16 +8,14 @@ namespace LitJsonX
 {
     public static class JsonMapper
     {
-        static readonly JsonSerializerSettings settings = new JsonSerializerSettings();
-
         public static T ToObject<T>(string json)
         {
-            return JsonConvert.DeserializeObject<T>(json, settings);
+            return JsonConvert.DeserializeObject<T>(json);
         }
 
         public static string ToJson(object obj)
         {
-            return JsonConvert.SerializeObject(obj, settings);
+            return JsonConvert.SerializeObject(obj);
         }
     }
 

@@ -1,8 +1,9 @@
 // Stand-in for Unity's UnityEngine.EventSystems: UIBehaviour, the EventSystem (the selected
 // object with select/deselect events), BaseEventData / PointerEventData and the handler
 // interfaces; plus the pointer part of the driving surface (UnityEngine.Driver), which plays the
-// input module: it sends pointer events to the first object from the pressed one up its parents
-// that has a handler for them, to every enabled handler component on that object.
+// input module: it sends press, drag and click events to the first object from the pressed one up
+// its parents that has a handler for them, and enter / exit to each object the pointer reaches or
+// leaves (an object and its parents); always to every enabled handler component on that object.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -10,38 +11,27 @@ using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerEnterHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler { void OnDrag(PointerEventData eventData); }
+    public interface ISelectHandler { void OnSelect(BaseEventData eventData); }
+    public interface IDeselectHandler { void OnDeselect(BaseEventData eventData); }
 
     public abstract class UIBehaviour : MonoBehaviour
     {
-        public virtual bool IsActive() { return isActiveAndEnabled; }
+        public bool IsActive() { return isActiveAndEnabled; }
     }
 
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
+    public class BaseEventData { }
 
     public class PointerEventData : BaseEventData
     {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
         public bool dragging { get; set; }
         public Camera pressEventCamera { get; set; }
     }
@@ -62,7 +52,7 @@ namespace UnityEngine.EventSystems
         public void SetSelectedGameObject(GameObject selected)
         {
             if (selected == this.selected) return;
-            BaseEventData data = new BaseEventData(this);
+            BaseEventData data = new BaseEventData();
             if (this.selected != null)
                 Driver.Send<IDeselectHandler>(this.selected, h => h.OnDeselect(data));
             this.selected = selected;
@@ -90,11 +80,7 @@ namespace UnityEngine
         {
             pressed = null;
             if (!Hit(target, screen)) return;
-            pointer = new PointerEventData(EventSystem.current)
-            {
-                position = screen, pressPosition = screen, pointerEnter = target,
-                pressEventCamera = Camera.main
-            };
+            pointer = new PointerEventData { position = screen, pointerEnter = target, pressEventCamera = Camera.main };
             SetPointer(screen);
             Hover(target);
             pressed = target;
@@ -106,8 +92,6 @@ namespace UnityEngine
             clickHandler = Handler<IPointerClickHandler>(target);
             dragHandler = Handler<IDragHandler>(target);
             pressHandler = Handler<IPointerDownHandler>(target) ?? clickHandler;
-            pointer.pointerPress = pressHandler;
-            pointer.pointerDrag = dragHandler;
             Send<IPointerDownHandler>(pressHandler, h => h.OnPointerDown(pointer));
         }
 
@@ -130,7 +114,6 @@ namespace UnityEngine
         static bool MoveTo(Vector2 screen, GameObject over)
         {
             if (pressed == null) return false;
-            pointer.delta = screen - pointer.position;
             pointer.position = screen;
             pointer.pointerEnter = over ?? pressed;
             SetPointer(screen);
@@ -140,15 +123,14 @@ namespace UnityEngine
 
         // Releases the pointer at screen over `over` (the pressed target when null): pointer up to
         // the pressed handler, a click when released over the pressed object's click handler
-        // without a drag, end of the drag, then the pointer leaves (as a finger lifting).
+        // without a drag, then the pointer leaves (as a finger lifting). No script here handles
+        // the end of a drag, so none is sent.
         public static void PointerUp(Vector2 screen, GameObject over = null)
         {
             if (!MoveTo(screen, over)) return;
             Send<IPointerUpHandler>(pressHandler, h => h.OnPointerUp(pointer));
             if (!pointer.dragging && clickHandler != null && Handler<IPointerClickHandler>(pointer.pointerEnter) == clickHandler)
                 Send<IPointerClickHandler>(clickHandler, h => h.OnPointerClick(pointer));
-            if (pointer.dragging)
-                Send<IEndDragHandler>(dragHandler, h => h.OnEndDrag(pointer));
             pressed = null;
             Hover(null);
         }
@@ -173,13 +155,7 @@ namespace UnityEngine
             PointerUp(toScreen, over);
         }
 
-        public static Vector2 ScreenPoint(GameObject go)
-        {
-            Vector3 p = go.transform.position;
-            Camera cam = Camera.main;
-            if (cam != null) return cam.WorldToScreenPoint(p);
-            return new Vector2(p.x + Screen.width / 2f, p.y + Screen.height / 2f);
-        }
+        public static Vector2 ScreenPoint(GameObject go) => Camera.WorldToScreen(go.transform.position);
 
         private static bool Hit(GameObject target, Vector2 screen)
         {
@@ -216,8 +192,8 @@ namespace UnityEngine
         // The first object from go up its parents with an enabled T component.
         private static GameObject Handler<T>(GameObject go) where T : class
         {
-            for (Transform t = go != null ? go.transform : null; t != null; t = t.parent)
-                if (Handlers<T>(t.gameObject).Count > 0) return t.gameObject;
+            foreach (GameObject o in Chain(go))
+                if (Handlers<T>(o).Count > 0) return o;
             return null;
         }
 
@@ -236,12 +212,11 @@ namespace UnityEngine
             foreach (T h in Handlers<T>(go)) call(h);
         }
 
-        // Called by Reset: no press, nothing hovered; the scene list is back to "Main" only.
+        // Called by Reset: no press, nothing hovered.
         static partial void ResetPointer()
         {
             pointer = null;
             pressed = pressHandler = clickHandler = dragHandler = hovered = null;
-            SceneManagement.SceneManager.Reset();
         }
 
         private static void SetPointer(Vector2 screen)

@@ -51,38 +51,31 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite;
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
     }
 
-    // Like Unity's Selectable it takes the pointer down/up/enter/exit of its object (so they do not
-    // go on to a parent's handler) and becomes the selected object when pressed while interactable.
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler,
-        IPointerExitHandler, ISelectHandler, IDeselectHandler
+    // Like Unity's Selectable it takes the pointer down of its object (so it does not go on to a
+    // parent's handler; the pointer up goes where the down went) and becomes the selected object
+    // when pressed while interactable. As a select handler it counts as selectable for the pointer
+    // driver, which keeps the selection while the selected object is pressed again.
+    public class Selectable : UIBehaviour, IPointerDownHandler, ISelectHandler
     {
         public bool interactable = true;
 
-        public virtual void OnPointerDown(PointerEventData eventData)
+        public void OnPointerDown(PointerEventData eventData)
         {
             if (interactable && EventSystem.current != null)
                 EventSystem.current.SetSelectedGameObject(gameObject);
         }
 
-        public virtual void OnPointerUp(PointerEventData eventData) { }
-        public virtual void OnPointerEnter(PointerEventData eventData) { }
-        public virtual void OnPointerExit(PointerEventData eventData) { }
-        public virtual void OnSelect(BaseEventData eventData) { }
-        public virtual void OnDeselect(BaseEventData eventData) { }
+        public void OnSelect(BaseEventData eventData) { }
     }
 
     public class Button : Selectable, IPointerClickHandler

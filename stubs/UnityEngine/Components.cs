@@ -1,6 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine): the built-in components and assets — Camera, Physics,
-// renderers, meshes, line renderer, particles, Animator, audio, colliders, Gizmos. They keep what they
-// are given and draw or sound nothing.
+// renderers, meshes, line renderer, particles, Animator, audio, colliders, Gizmos. They keep what the
+// scripts read back (a particle system knows whether it plays) and draw or sound nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,8 +25,9 @@ namespace UnityEngine
         public float aspect => (float)Screen.width / Screen.height;
 
         internal static Vector3 ScreenToWorld(Vector3 s) => new Vector3(s.x - Screen.width / 2f, s.y - Screen.height / 2f, s.z);
+        internal static Vector3 WorldToScreen(Vector3 w) => new Vector3(w.x + Screen.width / 2f, w.y + Screen.height / 2f, w.z);
         public Vector3 ScreenToWorldPoint(Vector3 position) => ScreenToWorld(position);
-        public Vector3 WorldToScreenPoint(Vector3 position) => new Vector3(position.x + Screen.width / 2f, position.y + Screen.height / 2f, position.z);
+        public Vector3 WorldToScreenPoint(Vector3 position) => WorldToScreen(position);
         public Ray ScreenPointToRay(Vector3 position) => new Ray(ScreenToWorld(new Vector3(position.x, position.y, transform.position.z)), Vector3.forward);
     }
 
@@ -58,7 +59,7 @@ namespace UnityEngine
                 if (hit && near < best)
                 {
                     best = near;
-                    hitInfo = new RaycastHit { point = ray.origin + ray.direction * near, distance = near, collider = c };
+                    hitInfo = new RaycastHit { point = ray.origin + ray.direction * near };
                 }
             }
             return best != float.MaxValue;
@@ -67,11 +68,7 @@ namespace UnityEngine
 
     public class Sprite : Object { }
     public class Material : Object { }
-    public class AudioClip : Object
-    {
-        /// <summary>Seconds (stand-in: settable; 0 means the clip plays until stopped).</summary>
-        public float length { get; set; }
-    }
+    public class AudioClip : Object { }
 
     public struct CombineInstance
     {
@@ -79,16 +76,10 @@ namespace UnityEngine
         public Matrix4x4 transform { get; set; }
     }
 
+    /// <summary>Holds no geometry: nothing reads a mesh back.</summary>
     public class Mesh : Object
     {
-        internal CombineInstance[] combined = new CombineInstance[0];
-        internal int subMeshCount = 1;
-
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
-        {
-            combined = (CombineInstance[])combine.Clone();
-            subMeshCount = mergeSubMeshes ? 1 : combine.Length;
-        }
+        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices) { }
     }
 
     public class MeshFilter : Component
@@ -105,27 +96,25 @@ namespace UnityEngine
             get => sharedMaterials.Length > 0 ? sharedMaterials[0] : null;
             set => sharedMaterials = new[] { value };
         }
-        /// <summary>World bounds; a plain renderer is a point at its position.</summary>
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public class MeshRenderer : Renderer { }
 
     public class LineRenderer : Renderer
     {
-        internal Vector3[] positions = new Vector3[0];
-        internal float startWidth = 1, endWidth = 1;
+        Vector3[] positions = new Vector3[0];
         public bool useWorldSpace { get; set; } = true;
 
         public void SetVertexCount(int count) => System.Array.Resize(ref positions, count);
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+        public void SetWidth(float start, float end) { }
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
 
-        public override Bounds bounds
+        /// <summary>World bounds of the points; with none, a point at the object's position.</summary>
+        public Bounds bounds
         {
             get
             {
-                if (positions.Length == 0) return base.bounds;
+                if (positions.Length == 0) return new Bounds(transform.position, Vector3.zero);
                 Vector3 min = Point(0), max = min;
                 for (int i = 1; i < positions.Length; i++) { min = Vector3.Min(min, Point(i)); max = Vector3.Max(max, Point(i)); }
                 return Bounds.FromMinMax(min, max);
@@ -136,47 +125,35 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        internal bool playing;
-        public bool isPlaying => playing;
-        public void Play() => playing = true;
-        public void Stop() => playing = false;
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
     }
 
     public class Animator : Behaviour
     {
-        internal Dictionary<string, int> ints = new Dictionary<string, int>();
+        Dictionary<string, int> ints = new Dictionary<string, int>();
         public void SetInteger(string name, int value) => ints[name] = value;
         public int GetInteger(string name) => ints.TryGetValue(name, out var v) ? v : 0;
     }
 
-    /// <summary>Plays nothing; knows what it plays and remembers the clip it played last.</summary>
+    /// <summary>Plays nothing; knows whether it plays.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public bool mute;
         public bool loop;
-        public float volume = 1f;
-        /// <summary>Stand-in only: the clip of the last Play or PlayOneShot.</summary>
-        public AudioClip lastPlayed;
-        internal bool playing;
-        internal double playStart;
+        bool playing;
 
-        public void Play()
-        {
-            playing = (object)clip != null;
-            playStart = Time.realTime;
-            if (playing) lastPlayed = clip;
-        }
+        public void Play() => playing = (object)clip != null;
         public void Stop() => playing = false;
-        public void PlayOneShot(AudioClip oneShot) { if ((object)oneShot != null) lastPlayed = oneShot; }
-        /// <summary>After Play until Stop; a clip that does not loop and has a length ends after it (unscaled time).</summary>
-        public bool isPlaying => playing && clip != null && (loop || clip.length <= 0 || Time.realTime - playStart < clip.length);
+        /// <summary>From Play (with a clip) until Stop: clips have no length here, so they never end by themselves.</summary>
+        public bool isPlaying => playing && clip != null;
     }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public class BoxCollider : Collider
@@ -185,7 +162,7 @@ namespace UnityEngine
         public Vector3 size { get; set; } = Vector3.one;
 
         /// <summary>The world axis-aligned box around the transformed local box.</summary>
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {

@@ -33,6 +33,7 @@ namespace UnityEngine
             paused = false;
             Time.Reset();
             PlayerPrefs.Reload();
+            SceneManagement.SceneManager.Reset();
             ResetPointer();
         }
 
@@ -48,11 +49,11 @@ namespace UnityEngine
             for (int i = 0; i < frames && !HasQuit; i++)
             {
                 Time.frameCount++;
-                Input.down.Clear(); Input.down.UnionWith(Input.pending); Input.pending.Clear();
-                GUI.clicks.Clear(); GUI.clicks.AddRange(GUI.pendingClicks); GUI.pendingClicks.Clear();
+                Input.down.UnionWith(Input.pending); Input.pending.Clear();
+                GUI.clicks.AddRange(GUI.pendingClicks); GUI.pendingClicks.Clear();
                 GUI.labels = new List<string>();
 
-                Engine.StartPass(Engine.behaviours.ToArray());
+                Engine.StartPass();
                 var all = Engine.behaviours.ToArray();
                 Engine.UpdatePass(all, 0);
                 Engine.ResumeCoroutines();
@@ -84,13 +85,7 @@ namespace UnityEngine
         }
 
         /// <summary>A GameObject outside the scene (prefab / Resources object): it and everything under it never wakes and is not found.</summary>
-        public static GameObject CreateAsset(string name, params Type[] components)
-        {
-            bool rect = Array.IndexOf(components, typeof(RectTransform)) >= 0;
-            var go = new GameObject(name, rect ? new RectTransform() : new Transform()) { asset = true };
-            foreach (var t in components) if (!typeof(Transform).IsAssignableFrom(t)) go.AddComponent(t);
-            return go;
-        }
+        public static GameObject CreateAsset(string name, params Type[] components) => new GameObject(name, true, components);
 
         /// <summary>What Resources.Load(path) returns.</summary>
         public static void RegisterResource(string path, Object asset) => Resources.registered[path] = asset;

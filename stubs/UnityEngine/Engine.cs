@@ -111,21 +111,21 @@ namespace UnityEngine
                     Message(mb, "Awake");
                     if (!IsLive(mb)) return;
                 }
-                if (mb.enabledField && !mb.enabledSent)
-                {
-                    mb.enabledSent = true;
-                    Message(mb, "OnEnable");
-                }
+                if (mb.enabledField) SendEnabled(mb, true);
             }
             else
             {
-                if (mb.enabledSent)
-                {
-                    mb.enabledSent = false;
-                    Message(mb, "OnDisable");
-                }
+                SendEnabled(mb, false);
                 StopCoroutines(mb, c => true);
             }
+        }
+
+        /// <summary>OnEnable / OnDisable, each only once per change.</summary>
+        static void SendEnabled(MonoBehaviour mb, bool on)
+        {
+            if (mb.enabledSent == on) return;
+            mb.enabledSent = on;
+            Message(mb, on ? "OnEnable" : "OnDisable");
         }
 
         /// <summary>Called after anything that may change whether the object and its children are live.</summary>
@@ -144,9 +144,7 @@ namespace UnityEngine
 
         internal static void EnabledChanged(MonoBehaviour mb)
         {
-            if (!mb.awoken || !IsLive(mb)) return;
-            if (mb.enabledField && !mb.enabledSent) { mb.enabledSent = true; Message(mb, "OnEnable"); }
-            else if (!mb.enabledField && mb.enabledSent) { mb.enabledSent = false; Message(mb, "OnDisable"); }
+            if (mb.awoken && IsLive(mb)) SendEnabled(mb, mb.enabledField);
         }
 
         internal static Component AddComponent(GameObject go, Type type)
@@ -203,7 +201,7 @@ namespace UnityEngine
 
         static void Dispose(MonoBehaviour mb)
         {
-            if (mb.enabledSent) { mb.enabledSent = false; Message(mb, "OnDisable"); }
+            SendEnabled(mb, false);
             if (mb.awoken) Message(mb, "OnDestroy");
             StopCoroutines(mb, c => true);
             behaviours.Remove(mb);
@@ -316,13 +314,12 @@ namespace UnityEngine
 
         // ---- frame passes ----
 
-        internal static void StartPass(MonoBehaviour[] all)
+        internal static void StartPass()
         {
-            foreach (var mb in all)
+            foreach (var mb in behaviours.ToArray())
                 if (!mb.started && mb.enabledField && mb.awoken && IsLive(mb)) { mb.started = true; Message(mb, "Start"); }
         }
 
-        static readonly Dictionary<Type, bool[]> frameHooks = new Dictionary<Type, bool[]>();
         static readonly string[] frameNames = { "Update", "LateUpdate", "OnGUI" };
 
         /// <summary>Update (0), LateUpdate (1) or OnGUI (2) to every started, enabled, live behaviour that has it.</summary>
@@ -331,15 +328,12 @@ namespace UnityEngine
             foreach (var mb in all)
             {
                 if (!mb.started || !mb.enabledField) continue;
-                var has = mb.hooks;
-                if (has == null)
+                if (mb.hooks == null)
                 {
                     var type = mb.GetType();
-                    if (!frameHooks.TryGetValue(type, out has))
-                        frameHooks[type] = has = Array.ConvertAll(frameNames, n => FindMethod(type, n, 0) != null);
-                    mb.hooks = has;
+                    mb.hooks = Array.ConvertAll(frameNames, n => FindMethod(type, n, 0) != null);
                 }
-                if (has[which] && IsLive(mb)) Message(mb, frameNames[which]);
+                if (mb.hooks[which] && IsLive(mb)) Message(mb, frameNames[which]);
             }
         }
 
@@ -378,7 +372,7 @@ namespace UnityEngine
         {
             Transform st = src.transform;
             Transform t;
-            if (st is RectTransform srt) t = new RectTransform { sizeDeltaField = srt.sizeDeltaField, pivotField = srt.pivotField };
+            if (st is RectTransform srt) t = new RectTransform { sizeDelta = srt.sizeDelta };
             else t = new Transform();
             var go = new GameObject(src.objName, t) { activeSelfField = src.activeSelfField };
             t.CopyLocal(st);
@@ -399,7 +393,7 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>The game's scripts: public and [SerializeField] fields of serializable types; the stand-in's own components: all fields.</summary>
+        /// <summary>The game's scripts: public fields of serializable types; the stand-in's own components: all fields.</summary>
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
             for (var t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
@@ -407,7 +401,7 @@ namespace UnityEngine
                 bool standIn = IsStandIn(t);
                 foreach (var f in t.GetFields(Declared))
                 {
-                    if (!standIn && (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serialized(f.FieldType)))
+                    if (!standIn && (f.IsInitOnly || !f.IsPublic || !Serialized(f.FieldType)))
                         continue;
                     f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
                 }
@@ -420,13 +414,11 @@ namespace UnityEngine
             if (typeof(Delegate).IsAssignableFrom(t)) return false;
             if (t.IsArray) return Serialized(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serialized(t.GetGenericArguments()[0]);
-            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || PlainData(t);
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || IsStandIn(t);
         }
 
-        /// <summary>Data classes and structs copied by value: the stand-in's own and the project's [Serializable] ones.</summary>
-        static bool PlainData(Type t) => IsStandIn(t) || (t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly == typeof(Engine).Assembly);
-
-        /// <summary>Objects inside the cloned hierarchy map to their clones; arrays, lists and plain data classes are copied.</summary>
+        /// <summary>Objects inside the cloned hierarchy map to their clones; arrays, lists and the stand-in's data classes
+        /// (AnimationCurve, ...) are copied.</summary>
         static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
         {
             switch (v)
@@ -449,7 +441,7 @@ namespace UnityEngine
                 foreach (var e in (IList)v) list.Add(CopyValue(e, map, depth + 1));
                 return list;
             }
-            if (!PlainData(t)) return v;
+            if (!IsStandIn(t)) return v;
             object copy = RuntimeHelpers.GetUninitializedObject(t);
             for (var bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
                 foreach (var f in bt.GetFields(Declared)) f.SetValue(copy, CopyValue(f.GetValue(v), map, depth + 1));

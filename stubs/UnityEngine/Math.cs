@@ -24,12 +24,8 @@ namespace UnityEngine
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-10f;
-        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-        public override bool Equals(object o) => o is Vector2 v && x == v.x && y == v.y;
-        public override int GetHashCode() => HashCode.Combine(x, y);
         public override string ToString() => $"({x:F1}, {y:F1})";
     }
 
@@ -56,7 +52,6 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
@@ -143,14 +138,13 @@ namespace UnityEngine
                                v.y + q.w * ty + (q.z * tx - q.x * tz),
                                v.z + q.w * tz + (q.x * ty - q.y * tx));
         }
-
-        public override string ToString() => $"({x:F5}, {y:F5}, {z:F5}, {w:F5})";
     }
 
-    /// <summary>Only as far as CombineInstance needs: a transform's local-to-world matrix.</summary>
+    /// <summary>Only as far as CombineInstance needs: a transform's local-to-world matrix (the top three
+    /// rows; the bottom row of such a matrix is always 0 0 0 1).</summary>
     public struct Matrix4x4
     {
-        public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
+        public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23;
 
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
@@ -159,15 +153,9 @@ namespace UnityEngine
             {
                 m00 = cx.x, m01 = cy.x, m02 = cz.x, m03 = pos.x,
                 m10 = cx.y, m11 = cy.y, m12 = cz.y, m13 = pos.y,
-                m20 = cx.z, m21 = cy.z, m22 = cz.z, m23 = pos.z,
-                m33 = 1
+                m20 = cx.z, m21 = cy.z, m22 = cz.z, m23 = pos.z
             };
         }
-
-        public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
-            m00 * p.x + m01 * p.y + m02 * p.z + m03,
-            m10 * p.x + m11 * p.y + m12 * p.z + m13,
-            m20 * p.x + m21 * p.y + m22 * p.z + m23);
     }
 
     public static class Mathf
@@ -195,12 +183,9 @@ namespace UnityEngine
     {
         public float r, g, b, a;
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public Color(float r, float g, float b) : this(r, g, b, 1) { }
         public static Color red => new Color(1, 0, 0, 1);
         public static Color white => new Color(1, 1, 1, 1);
         public static Color black => new Color(0, 0, 0, 1);
-        public static Color clear => new Color(0, 0, 0, 0);
-        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
     public struct Rect
@@ -211,24 +196,21 @@ namespace UnityEngine
         public float yMin => y;
         public float xMax => x + width;
         public float yMax => y + height;
-        public override string ToString() => $"(x:{x:F2}, y:{y:F2}, width:{width:F2}, height:{height:F2})";
     }
 
     public struct Bounds
     {
         public Vector3 center;
-        Vector3 _size;
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; _size = size; }
-        public Vector3 size { get => _size; set => _size = value; }
-        public Vector3 min => center - _size * 0.5f;
-        public Vector3 max => center + _size * 0.5f;
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+        public Vector3 size { get; set; }
+        public Vector3 min => center - size * 0.5f;
+        public Vector3 max => center + size * 0.5f;
         internal static Bounds FromMinMax(Vector3 min, Vector3 max) => new Bounds((min + max) * 0.5f, max - min);
         public bool Intersects(Bounds o)
         {
             Vector3 a0 = min, a1 = max, b0 = o.min, b1 = o.max;
             return a0.x <= b1.x && a1.x >= b0.x && a0.y <= b1.y && a1.y >= b0.y && a0.z <= b1.z && a1.z >= b0.z;
         }
-        public override string ToString() => $"Center: {center}, Extents: {_size * 0.5f}";
     }
 
     public struct Ray
@@ -240,8 +222,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Collider collider { get; internal set; }
     }
 
     public static class Random
@@ -262,22 +242,22 @@ namespace UnityEngine
     /// <summary>Keys sorted by time; evaluated by linear interpolation, clamped outside the keys.</summary>
     public class AnimationCurve
     {
-        public Keyframe[] keys = new Keyframe[0];
-        public AnimationCurve(params Keyframe[] keys) { foreach (var k in keys) AddKey(k.time, k.value); }
+        Keyframe[] keys = new Keyframe[0];
+        public AnimationCurve(params Keyframe[] keys) { foreach (var k in keys) AddKey(k); }
         public int length => keys.Length;
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
             new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 
-        public int AddKey(float time, float value)
+        /// <summary>Inserts the key in time order; a key at a time already taken is dropped.</summary>
+        void AddKey(Keyframe key)
         {
             int i = 0;
-            while (i < keys.Length && keys[i].time < time) i++;
-            if (i < keys.Length && keys[i].time == time) return -1;
+            while (i < keys.Length && keys[i].time < key.time) i++;
+            if (i < keys.Length && keys[i].time == key.time) return;
             var list = new System.Collections.Generic.List<Keyframe>(keys);
-            list.Insert(i, new Keyframe(time, value));
+            list.Insert(i, key);
             keys = list.ToArray();
-            return i;
         }
 
         public float Evaluate(float time)

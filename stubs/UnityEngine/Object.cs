@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         internal string objName = "";
         internal bool destroyed;
-        internal bool dontDestroy;
 
         public string name
         {
@@ -30,7 +29,8 @@ namespace UnityEngine
         /// <summary>Takes effect at once (OnDisable, OnDestroy, then the object is gone).</summary>
         public static void Destroy(Object obj) => Engine.Destroy(obj);
         public static void DestroyImmediate(Object obj) => Engine.Destroy(obj);
-        public static void DontDestroyOnLoad(Object target) { if ((object)target != null) target.dontDestroy = true; }
+        /// <summary>Nothing to do: unloading a scene destroys no objects here (see SceneManager).</summary>
+        public static void DontDestroyOnLoad(Object target) { }
 
         public static Object FindObjectOfType(Type type)
         {
@@ -38,7 +38,7 @@ namespace UnityEngine
             return null;
         }
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object[] FindObjectsOfType(Type type) => new List<Object>(Engine.LiveComponents(type)).ToArray();
+        public static Object[] FindObjectsOfType(Type type) => Engine.LiveComponents(type).ToArray();
 
         public static Object Instantiate(Object original) => Engine.Instantiate(original);
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original);
@@ -50,12 +50,14 @@ namespace UnityEngine
         internal bool activeSelfField = true;
         internal bool asset;
 
-        public GameObject() : this("New Game Object") { }
-
         /// <summary>Give typeof(RectTransform) to make a UI object (it gets a RectTransform instead of a Transform).</summary>
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name, params Type[] components) : this(name, false, components) { }
+
+        /// <summary>An asset (see Driver.CreateAsset) is marked before its components are added, so they do not wake.</summary>
+        internal GameObject(string name, bool asset, Type[] components)
             : this(name, Array.IndexOf(components ?? Type.EmptyTypes, typeof(RectTransform)) >= 0 ? new RectTransform() : new Transform())
         {
+            this.asset = asset;
             foreach (var t in components ?? Type.EmptyTypes)
                 if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
         }
@@ -63,7 +65,7 @@ namespace UnityEngine
         internal GameObject(string name, Transform t)
         {
             objName = name;
-            t.gameObject = this;
+            t.go = this;
             components.Add(t);
             Engine.objects.Add(this);
         }
@@ -166,10 +168,9 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject go;
-        public GameObject gameObject { get => go; internal set => go = value; }
+        public GameObject gameObject => go;
         public Transform transform => go?.transform;
 
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponent<T>() => go.GetComponent<T>();
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
@@ -199,7 +200,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started, enabledSent;
-        internal bool[] hooks;   // has Update / LateUpdate / OnGUI
+        internal bool[] hooks;   // has Update / LateUpdate / OnGUI (Engine.frameNames)
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
 
@@ -221,9 +222,6 @@ namespace UnityEngine
     }
 
     public sealed class HideInInspector : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute

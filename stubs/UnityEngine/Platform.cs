@@ -25,11 +25,8 @@ namespace UnityEngine
         internal static void EndFrame() { scaledTime += deltaTime; realTime += Step; }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
-    }
+    /// <summary>The keys the scripts read (Escape, Backspace) and a few common ones for the host's `key` command.</summary>
+    public enum KeyCode { Backspace = 8, Return = 13, Escape = 27, Space = 32 }
 
     public static class Input
     {
@@ -78,7 +75,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Error.WriteLine("[log] " + message);
-        public static void LogWarning(object message) => Console.Error.WriteLine("[warning] " + message);
         public static void LogError(object message)
         {
             Engine.errors.Add(message?.ToString());
@@ -140,7 +136,6 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
     }
@@ -167,18 +162,16 @@ namespace UnityEngine
         public static void UnloadUnusedAssets() { }
     }
 
-    /// <summary>Reads local files at once (file paths or file:// URLs); there is no network.</summary>
+    /// <summary>Done at once: only whether the local file (a path or a file:// URL) is there; there is no network.</summary>
     public class WWW
     {
         public WWW(string url)
         {
             string path = url.StartsWith("file://") ? url.Substring(7) : url;
             if (url.Contains("://") && !url.StartsWith("file://")) error = "no network: " + url;
-            else if (File.Exists(path)) text = File.ReadAllText(path);
-            else error = "file not found: " + path;
+            else if (!File.Exists(path)) error = "file not found: " + path;
         }
         public string error { get; }
-        public string text { get; }
     }
 
     public static class GUI

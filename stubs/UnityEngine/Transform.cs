@@ -116,7 +116,7 @@ namespace UnityEngine
         /// <summary>Puts the other transform's place in the hierarchy and its local values on this one (used when a RectTransform replaces a Transform).</summary>
         internal void TakeOver(Transform old)
         {
-            localPos = old.localPos; localRot = old.localRot; localScl = old.localScl;
+            CopyLocal(old);
             parentT = old.parentT;
             if (parentT != null) parentT.children[parentT.children.IndexOf(old)] = this;
             foreach (var c in old.children) { c.parentT = this; children.Add(c); }
@@ -130,21 +130,18 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>The pivot is always the centre.</summary>
     public sealed class RectTransform : Transform
     {
-        internal Vector2 sizeDeltaField = new Vector2(100, 100);
-        internal Vector2 pivotField = new Vector2(0.5f, 0.5f);
-
         /// <summary>The local x/y (anchors are not modelled).</summary>
         public Vector2 anchoredPosition
         {
             get => localPosition;
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
-        public Vector2 sizeDelta { get => sizeDeltaField; set => sizeDeltaField = value; }
-        public Vector2 pivot { get => pivotField; set => pivotField = value; }
-        /// <summary>Local rectangle of size sizeDelta, placed so that the pivot is at the local origin.</summary>
-        public Rect rect => new Rect(-pivotField.x * sizeDeltaField.x, -pivotField.y * sizeDeltaField.y, sizeDeltaField.x, sizeDeltaField.y);
+        public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
+        /// <summary>Local rectangle of size sizeDelta, centred on the local origin (the pivot).</summary>
+        public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
     }
 
     public static class RectTransformUtility
