@@ -63,12 +63,16 @@ namespace SolitaireHost
                         Driver.Step();
                         break;
                     case "key":
-                        Driver.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
+                        KeyCode key;
+                        if (w.Length < 2 || !Enum.TryParse(w[1], true, out key)) throw Bad(line);
+                        Driver.PressKey(key);
                         Driver.Step();
                         Settle();
                         break;
                     case "wait":
-                        Driver.Wait(float.Parse(w[1], CultureInfo.InvariantCulture));
+                        float seconds;
+                        if (w.Length < 2 || !float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) throw Bad(line);
+                        Driver.Wait(seconds);
                         break;
                     case "pause":
                         paused = true;
@@ -90,23 +94,32 @@ namespace SolitaireHost
             }
             catch (CommandError e)
             {
-                return e.Message + "\n" + Help;
+                return e.Covered ? line.Trim() + ": " + e.Message + "\n" + Show(s) : e.Message + "\n" + Help;
             }
-            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is OverflowException)
+            catch (Exception e)
             {
-                return "bad arguments: " + line.Trim() + "\n" + Help;
+                // An exception of the game's own code, reported as the engine reports a script's.
+                Debug.LogError(e);
             }
             return Show(s);
         }
 
         class CommandError : Exception
         {
-            public CommandError(string message) : base(message) { }
+            public readonly bool Covered;
+            public CommandError(string message, bool covered = false) : base(message) { Covered = covered; }
+        }
+
+        static CommandError Bad(string line)
+        {
+            return new CommandError("bad arguments: " + line.Trim());
         }
 
         static int Int(string[] w, int i)
         {
-            return int.Parse(w[i], CultureInfo.InvariantCulture);
+            int v;
+            if (i >= w.Length || !int.TryParse(w[i], NumberStyles.Integer, CultureInfo.InvariantCulture, out v)) throw Bad(string.Join(" ", w));
+            return v;
         }
 
         /// <summary>The line from its n-th word on.</summary>
@@ -122,8 +135,8 @@ namespace SolitaireHost
         }
 
         /// <summary>
-        /// Lets the game run until cards stop moving and input is accepted again (at most a few
-        /// seconds); time stands still while the app is in the background.
+        /// Lets the game run until cards stop moving, dialogs have shown and input is accepted again
+        /// (at most a few seconds); time stands still while the app is in the background.
         /// </summary>
         public void Settle()
         {
@@ -141,6 +154,7 @@ namespace SolitaireHost
             Game.GameState st = s.Game.getCurState();
             if (st != Game.GameState.None && st != Game.GameState.Win) return false;
             if (s.BottomPanel.enabled) return false;     // still sliding
+            if (s.CanvasTransform.GetComponentInChildren<iTween>() != null) return false;     // a dialog still animating
             foreach (CardAnchor a in s.Anchors)
                 if (a.IsMoving || a.isShakingCard()) return false;
             return true;
@@ -165,6 +179,7 @@ namespace SolitaireHost
         {
             CardAnchor a = Anchor(anchor);
             GameObject target = a.getCardCount() == 0 && idx < 0 ? a.gameObject : CardAt(a, idx).gameObject;
+            Reach(target);
             Driver.Tap(target);
         }
 
@@ -174,6 +189,7 @@ namespace SolitaireHost
             CardAnchor t = Anchor(to);
             // Dropped where the target's top card lies, or on the empty anchor.
             GameObject over = t.getCardCount() > 0 ? CardAt(t, -1).gameObject : t.gameObject;
+            Reach(c.gameObject);
             Driver.Drag(c.gameObject, Driver.ScreenPoint(over), over);
         }
 
@@ -181,7 +197,25 @@ namespace SolitaireHost
         {
             GameObject go = Find(s, path, g => g.GetComponent<Selectable>() != null || g.GetComponent<IPointerClickHandler>() != null);
             if (go == null) throw new CommandError("no button or toggle '" + path + "' on screen");
+            Reach(go);
             Driver.Tap(go);
+        }
+
+        /// <summary>
+        /// A shown popup's mask takes the pointer from everything drawn beneath it (hierarchy order
+        /// is drawing order); the popup's own content and what is drawn above it stay reachable.
+        /// </summary>
+        void Reach(GameObject target)
+        {
+            string cover = null;
+            bool above = false;
+            Walk(s.CanvasTransform, "", (t, p) =>
+            {
+                BasePopupUI popup = t.parent.GetComponent<BasePopupUI>();
+                if (t.gameObject == target) above = true;
+                else if (above && popup != null && popup.maskBg != null && popup.maskBg.transform == t) cover = popup.name;
+            });
+            if (cover != null) throw new CommandError(target.name + " is covered by " + cover + ", nothing happens", true);
         }
 
         void Type(string path, string text)

@@ -79,6 +79,7 @@ public class BottomPanel : BaseUI
         {
             gameMode.key = string.Empty;
             quitDaily.gameObject.SetActive(false);
+            gameMode.OnLocalize();
             return;
         }
         switch (mode)

@@ -253,6 +253,7 @@ public class DailyDlg : BasePopupUI
 	public void OnRankList()
 	{
 		AudioPlayer.instance.playSound(Global.GameSound.button.ToString());
+		LocalDB.updateCurDailyData (index);
 		LocalDB.updateInDailyDay (curday);
 		MsgFacade.sendMsg(MsgDefine.MsgID.LoadingRanking, null, null);
 	}

@@ -99,17 +99,17 @@ public class DealFromAnchor : CardAnchor
     {
         if (cardList == null || cardCount <= 0) return false;
         if (data.value == -1 && data.suit == 8) return true;
-        // In three-card deal only every third card, plus the last card, is treated as one that
-        // could come up.
+        // The stock is drawn from its last card: in three-card deal every third card counted from
+        // the top, plus the bottom card, is one that could come up.
         int space = LocalDB.solitaireDeal3 ? 3 : 1;
-        for (int i = space; i < cardCount - 1; i += space)
+        for (int i = cardCount - space; i > 0; i -= space)
         {
             if (checkCard(data, cardList[i]))
             {
                 return true;
             }
         }
-        if (checkCard(data, cardList[cardCount - 1]))
+        if (checkCard(data, cardList[0]))
         {
             return true;
         }

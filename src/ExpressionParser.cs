@@ -176,6 +176,14 @@ public abstract class ExpressionParser
         return _res;
     }
 
+    // A result is written back in plain decimal form: the sign of an exponent (1E-05) would be
+    // read as an operator.
+    static string ToPlainString(float _num)
+    {
+        string _str = _num.ToString();
+        return _str.Contains("E") ? _num.ToString("0." + new string('#', 45)) : _str;
+    }
+
     /* parse the operator which has the priority */
     string ParseRoundBody(string _exp)
     {
@@ -239,7 +247,7 @@ public abstract class ExpressionParser
                 _expres = _caledNum / 100;
             }
 
-            _caledRoundBody = _expres.ToString();
+            _caledRoundBody = ToPlainString(_expres);
 
             int _backIdx = 0;
             // backIdx stays 0 when the operator is the last char, which ConcactStr reads as "no
@@ -337,7 +345,7 @@ public abstract class ExpressionParser
                     _expres = _leftNum - _rightNum;
                 }
 
-                string _ret = _expres.ToString();
+                string _ret = ToPlainString(_expres);
 
                 // Keeps the text up to and including the left operator, inserts the result, and
                 // resumes at the right operator.

@@ -677,6 +677,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
             // Gives back the deal pass that the move used up.
             if (Global.intToBool(moveStep.addDeal)) {
                 rules.addDealCount();
+                cardAnchors[0].updateDealsLeft();
             }
 
             undoStorage.Clear();
@@ -886,8 +887,8 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
         setGameMode((GameMode)LocalDB.getRuleGameMode());
         rules = Rules.createRules(ruleType, dataArr, mode);
 
-        cardAnchors[0].updateDealsLeft();
         rules.setVegasMode(LocalDB.getLastRuleVegas());
+        cardAnchors[0].updateDealsLeft();
 
         jsonStr = LocalDB.getMoveHistoryData(ruleType);
         // The history can deserialize as null, which is why the check below tests for null before
@@ -1072,6 +1073,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
 
     public void resetUI() {
         timerStarted = false;
+        stopReduceScoreTimer();
         timerText.text = "00:00";
         gameTime = 0f;
         moveCount = 0;
@@ -1298,8 +1300,11 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
                 }
                 break;
             case (MsgDefine.MsgID.ShowDailyWinDlg):
+                // The calendar behind shows this month; the played month stays the stored one.
+                int played = LocalDB.getCurDailyData();
                 dailyVictoryDlg.show(body, action);
                 dailyDlg.show(0, action);
+                LocalDB.updateCurDailyData(played);
                 break;
             case (MsgDefine.MsgID.HideDailyWinDlg):
                 // Closing the victory dialog passes ClickNearestDay as its completion action.

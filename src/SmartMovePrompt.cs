@@ -21,7 +21,6 @@ public class SmartMovePrompt : MonoBehaviour
     public CardAnchor promptFrom;
     public CardAnchor promptTo;
     public int promptCardIdx = -1;
-    public int promptRunStart = -1;
 
     // Whether the preview of the hint is running.
     public bool showing
@@ -32,8 +31,10 @@ public class SmartMovePrompt : MonoBehaviour
     // The next of the possible moves to show.
     int promptIdx;
 
-    // Deal-pile taps since the last real move.
+    // Deal-pile taps since the last real move; and, when they began on a stock grouped otherwise
+    // than a pass groups it, the taps that first run it out and turn it back.
     int note;
+    int regroupTaps;
 
     // Preview cards, children of this object, drawn above the table: 13 (the longest run that can
     // move) made from Game.instance.cardPrefab on first use.
@@ -112,6 +113,15 @@ public class SmartMovePrompt : MonoBehaviour
     {
         List<MoveStep> history = Game.instance.getMoveHistory();
         if (history == null || history.Count <= 1) note = 0;
+        if (note == 0)
+        {
+            // In three-card draw a waste that is not made of whole deals (a card was taken from
+            // it) leaves the rest of the stock grouped otherwise than a pass does.
+            Rules rules = Game.instance.getRules();
+            int n = LocalDB.solitaireDeal3 ? 3 : 1;
+            int stock = rules.getDealFromAnchor().getCardCount();
+            regroupTaps = stock > 0 && rules.getDealToAnchor().getCardCount() % n != 0 ? (stock + n - 1) / n + 1 : 0;
+        }
         note++;
     }
 
@@ -193,12 +203,10 @@ public class SmartMovePrompt : MonoBehaviour
         // among the movable cards of its column.
         Card first = info.findList[0];
         promptCardIdx = promptFrom.getCardCount() - 1;
-        promptRunStart = promptCardIdx;
         if (promptFrom.anchorType != CardAnchor.AnchorType.DealTo
             && promptFrom.isExistShow(new Deck.CardData(first.getValue(), first.getSuit())))
         {
             promptCardIdx = promptFrom.getMoveId();
-            promptRunStart = promptFrom.getStartId();
         }
 
         makePreview();
@@ -258,14 +266,15 @@ public class SmartMovePrompt : MonoBehaviour
     }
 
     /// <summary>
-    /// Taps that take every stock and waste card through the waste once, plus the turn back.
+    /// Taps that take every stock and waste card through the waste once, plus the turn back, after
+    /// the taps that regroup the stock.
     /// </summary>
     int passTaps()
     {
         Rules rules = Game.instance.getRules();
         int n = LocalDB.solitaireDeal3 ? 3 : 1;
         int total = rules.getDealFromAnchor().getCardCount() + rules.getDealToAnchor().getCardCount();
-        return (total + n - 1) / n + 1;
+        return (total + n - 1) / n + 1 + regroupTaps;
     }
 
     void checkNotes()
@@ -355,6 +364,5 @@ public class SmartMovePrompt : MonoBehaviour
         promptFrom = null;
         promptTo = null;
         promptCardIdx = -1;
-        promptRunStart = -1;
     }
 }

@@ -25,19 +25,23 @@ public class TrophyRoomDlg : BaseUI
     }   
 
     /// <summary>
-    /// Item i is the month i months after the start month. Months up to the current one get daily
-    /// data; later months are cleared.
+    /// Item i is the month i months after the start month. Months up to the current one get their
+    /// daily data, found by date; later months, and months with no data, are cleared.
     /// </summary>
     void init()
     {
         DateTime d;
         DateTime start = LocalDB.getStartMonth();
+        DailyOfMonthData cur = Global.dailydata[LocalDB.getCurDailyData()];
+        int curItem = 0;
         for (int i = 0; i < items.Length; i++)
         {
             d = start.AddMonths(i);
-            if (DateTime.Today.Year > d.Year || (DateTime.Today.Year == d.Year && DateTime.Today.Month >= d.Month))
+            DailyOfMonthData data = Global.dailydata.Find(m => m.year == d.Year && m.month == d.Month);
+            if (data != null && (DateTime.Today.Year > d.Year || (DateTime.Today.Year == d.Year && DateTime.Today.Month >= d.Month)))
             {
-                items[i].Reset(Global.dailydata[i], OnItemClickCallback);
+                items[i].Reset(data, OnItemClickCallback);
+                if (data == cur) curItem = i;
             }
             else
             {
@@ -47,7 +51,7 @@ public class TrophyRoomDlg : BaseUI
 
         // Cleared so the first selection deselects nothing.
         preitem = -1;
-        items[LocalDB.getCurDailyData()].OnClick();
+        items[curItem].OnClick();
     }
 
     public void OnItemClickCallback(TrophyItem item)

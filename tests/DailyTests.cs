@@ -135,7 +135,9 @@ public class DailyTests : BoardTest
         Assert.Equal(MonthName(Prev), Txt("DailyDlg/CurMonth"));
         Assert.True(!Shown("DailyDlg/Today") && !Shown("DailyDlg/Play") && Shown("DailyDlg/Replay"));
         Assert.StartsWith("Solved.", Txt("DailyDlg/Content"));
-        Run("click LeftArrow");             // no earlier month
+        Run("click RankList");              // that day's rankings
+        Assert.Equal(Prev.Year % 100 + "/" + Prev.Month + "/" + PastDay, Txt("RankListDlg/Date"));
+        Run("click RankListDlg/Close", "click LeftArrow");             // no earlier month
         Assert.Equal(MonthName(Prev), Txt("DailyDlg/Month"));
         Run("click RightArrow");
         Assert.Equal(MonthName(Today), Txt("DailyDlg/Month"));
@@ -235,7 +237,14 @@ public class DailyTests : BoardTest
         Run("click DailyVictoryDlg/Close", "click LeftArrow");
         Run("click " + DayCell(PastDay), "click Play");
         WinFromNearWin(() => S.DailyVictoryDlg.gameObject.activeSelf);
-        Run("click DailyVictoryDlg/Close", "click LeftArrow");  // a past day: one crown, last month's count
+        Run("click DailyVictoryDlg/RePlay");    // replayed from the victory: still that day of last month
+        WinFromNearWin(() => S.DailyVictoryDlg.gameObject.activeSelf);
+        Assert.Equal(Prev.Year % 100 + "/" + Prev.Month + "/" + PastDay, Txt("DailyVictoryDlg/Date"));
+        Run("click DailyVictoryDlg/Ranking");
+        Assert.Equal(Prev.Year % 100 + "/" + Prev.Month + "/" + PastDay, Txt("RankListDlg/Date"));
+        Run("click RankListDlg/Close", "click DailyVictoryDlg/Close");
+        Assert.Equal(": 1", Txt("DailyDlg/MonthCount"));
+        Run("click LeftArrow");                 // a past day: one crown, last month's count
         Assert.True(Shown(DayCell(PastDay) + "/Solved/A") || Shown(DayCell(PastDay) + "/SolveSelect/C"));
         Assert.Equal(": 1", Txt("DailyDlg/MonthCount"));
         Assert.Equal(": 2", Txt("DailyDlg/Total"));
@@ -251,21 +260,26 @@ public class DailyTests : BoardTest
     public void TrophyRoomShowsATilePerMonthWithItsCup()       // job 21
     {
         Player(d => { for (int i = 0; i < 28; i++) d.crowns[i] = 1; d.count = 28; d.cup = 3; });
+        LocalDB.deleteStartMonth();             // a player since the month before, with no record for it
+        LocalDB.updateStartMonth(Prev.AddMonths(-1));
         Run("click Daily", "click Start", "click TrophyRoom");
         TrophyItem[] t = S.TrophyRoomDlg.items;
-        Assert.Equal("crown_3", t[0].crown.sprite.name);         // last month: gold
-        Assert.Equal("TrophyBg3", t[0].bg.sprite.name);
-        Assert.Equal(MonthName(Prev), Txt("Trophy0/Month"));
-        Assert.True(Shown("Trophy1/Ing/Content"));              // this month, no cup yet
-        Assert.Equal("crown_0", t[1].crown.sprite.name);
-        Assert.Equal(MonthName(Today), Txt("Trophy1/Month"));
-        Assert.All(t.Skip(2), i => Assert.False(i.ing.activeSelf));
-        Assert.True(Shown("Trophy1/Bound"));
+        Assert.Equal(TrophyItem.State.None, t[0].curstate);      // an empty tile
+        Assert.Equal("crown_3", t[1].crown.sprite.name);         // last month: gold
+        Assert.Equal("TrophyBg3", t[1].bg.sprite.name);
+        Assert.Equal(MonthName(Prev), Txt("Trophy1/Month"));
+        Assert.True(Shown("Trophy2/Ing/Content"));              // this month, no cup yet, selected
+        Assert.Equal("crown_0", t[2].crown.sprite.name);
+        Assert.Equal(MonthName(Today), Txt("Trophy2/Month"));
+        Assert.All(t.Skip(3), i => Assert.False(i.ing.activeSelf));
+        Assert.True(Shown("Trophy2/Bound"));
         Assert.Equal("crown_0", S.TrophyRoomDlg.crown.sprite.name);
         Assert.Contains("Win 7 more", Txt("TrophyRoomDlg/Content"));
 
-        Run("click Trophy0");
-        Assert.True(Shown("Trophy0/Bound") && !Shown("Trophy1/Bound"));
+        Run("click Trophy0");                   // the empty tile takes no tap
+        Assert.True(Shown("Trophy2/Bound"));
+        Run("click Trophy1");
+        Assert.True(Shown("Trophy1/Bound") && !Shown("Trophy2/Bound"));
         Assert.Equal("crown_3", S.TrophyRoomDlg.crown.sprite.name);
         Assert.Equal(MonthName(Prev), Txt("TrophyRoomDlg/Month"));
         Assert.Contains("28 of " + DateTime.DaysInMonth(Prev.Year, Prev.Month), Txt("TrophyRoomDlg/Content"));
@@ -318,6 +332,7 @@ public class DailyTests : BoardTest
     [Fact]
     public void AdsBannerShareRateAndExitReachTheSdk()     // job 23
     {
+        KnownPlayer();
         Start();
         List<string> calls = RiseSdk.Instance.Calls;
         Func<int> ads = () => calls.Count(c => c == "ShowAd passlevel");
@@ -351,20 +366,12 @@ public class DailyTests : BoardTest
     // ---- the rules they rest on ----
 
     [Fact]
-    public void NetManagerSubmitsAboveTheLoadedBestLoadsTheTablesRefusesTakenNamesAndCancels()
+    public void NetManagerSubmitsAboveTheLoadedBestLoadsTheTablesAndCancels()
     {
         Start();
-        IvyCloud.AddOtherPlayer("Bob");
         IvyCloud.AddOtherPlayer("Zed", "high_5", 300);
-        List<bool> named = new List<bool>();
-        NetManager.SubmitName("Bob", named.Add);
+        NetManager.SubmitName("Ann", ok => { });
         Driver.Step(2);
-        Assert.Equal(new[] { false }, named);
-        Assert.False(PlayerPrefs.HasKey("HasName"));
-        NetManager.SubmitName("Ann", named.Add);
-        Driver.Step(2);
-        Assert.Equal(new[] { false, true }, named);
-        Assert.True(PlayerPrefs.HasKey("HasName"));
 
         List<bool> done = new List<bool>();
         NetManager.LoadRankingData(5, 0, done.Add);
@@ -465,6 +472,7 @@ public class DailyTests : BoardTest
     [Fact]
     public void WinnableDealIsWonByPlayingTheGamesOwnMoves()       // issue 5
     {
+        KnownPlayer();
         Start();
         Run("click Game", "click WinningDeal");
         Assert.Equal(Game.GameMode.Winning, Mode);

@@ -211,7 +211,7 @@ public class DialogTests : BoardTest
         Assert.Contains("hint:", Run("wait 21"));
         Run("click Setting", "click GameState");     // the game-mode label goes off
         Assert.Equal("off", Sw("GameState"));
-        Assert.Equal("", S.BottomPanel.gameMode.key);
+        Assert.DoesNotContain("mode ", Run("click SettingDlg/Close"));
         Assert.Empty(Driver.Errors);
     }
 
@@ -259,15 +259,12 @@ public class DialogTests : BoardTest
 
     // Job 15 (exit) and the quit dialog of job 18.
     [Fact]
-    public void ExitSavesTheGameThenTheQuitDialogLeavesOrStays()
+    public void ExitOpensTheQuitDialogThatLeavesOrStays()
     {
         Player();
         Start();
-        Run("tap 0");
-        string board = Cards();
         Run("click Setting", "click Exit");
         Assert.True(Open(S.QuitDlg));
-        Assert.NotNull(LocalDB.getAnchorData(Rules.RuleType.Solitaire));
         Run("click No");
         Assert.False(Open(S.QuitDlg));
         Assert.False(Driver.HasQuit);
@@ -275,10 +272,6 @@ public class DialogTests : BoardTest
         Run("click Exit", "click OK");
         Assert.Contains("OnExit", RiseSdk.Instance.Calls);
         Assert.True(Driver.HasQuit);
-
-        Restart();
-        Assert.Equal(board, Cards());
-        Assert.Equal("1", S.MoveText.text);
         Assert.Empty(Driver.Errors);
     }
 

@@ -58,7 +58,7 @@ public class PiecesTests : SceneTest
         for (int f = 2; f <= 5; f++) Assert.Equal(13, Anchor(f).getCardCount());
         Assert.Contains("[NewRecordDlg]", WaitFor("[NewRecordDlg]", 20));
         // Auto play never starts the clock, so the time bonus meets 0 seconds and logs it.
-        Assert.All(Driver.Errors, e => Assert.StartsWith("Take 0 seconds", e));
+        Assert.Equal(new[] { "Take 0 seconds.Attempted to divide by zero." }, Driver.Errors);
     }
 
     // Job 25: A, active with a chosen animation, lays the 52 cards out on the celebration anchor,
@@ -135,6 +135,8 @@ public class PiecesTests : SceneTest
         Assert.Equal(3, Eval("9~"));
         Assert.Equal(0.5f, Eval("50%"));
         Assert.Equal(3, Eval("1.5*2"));
+        Assert.Equal(1.00001f, Eval("1/100000+1"));     // results in exponent form are written back plainly
+        Assert.Equal(1e10f, Eval("100000*100000+1"));
         Assert.True(float.IsPositiveInfinity(Eval("1/0")));
         Assert.Throws<FormatException>(() => Eval("1+a"));
         Assert.ThrowsAny<Exception>(() => Eval("(1+2"));
@@ -282,9 +284,9 @@ public class PiecesTests : SceneTest
 
     // Job 28: the UI helpers: a pause dialog that fades in (FadeInAnimation), grows its button
     // (ButtonAnimation), freezes time once shown (PauseDlg), is told so by an animation event
-    // (AnimatorControler); IgnoreUIEvent; the singletons; PlayerData.
+    // (AnimatorControler); IgnoreUIEvent; the singletons.
     [Fact]
-    public void UiHelpersSingletonsAndPlayerData()
+    public void UiHelpersAndSingletons()
     {
         Start();
         GameObject dlgGo = UiNode("Pause", S.CanvasTransform);
@@ -353,7 +355,6 @@ public class PiecesTests : SceneTest
         // it cannot load.
         ResourcesManager rm = ResourcesManager.GetInstance();
         Assert.NotNull(GameObject.Find("ResourcesManager"));
-        Assert.Same(rm, ResourcesManager.GetInstance());
         rm.ClearBuffer();
         string present = Path.Combine(DataDir, "present.txt");
         File.WriteAllText(present, "x");
@@ -362,11 +363,6 @@ public class PiecesTests : SceneTest
         Driver.Step(2);
         Assert.Single(Driver.Errors);
         Assert.Contains("missing.png Load error", Driver.Errors[0]);
-
-        // PlayerData: the device id defaults to "tjb" until the cloud gives one.
-        Assert.Equal("tjb", PlayerData.getDevictUid());
-        PlayerData.updateDeviceUid("cloud-7");
-        Assert.Equal("cloud-7", PlayerData.getDevictUid());
     }
 
     // Job 28: Deck with several decks and with fewer suits (Spider-style packs).

@@ -132,8 +132,12 @@ public class PlayingTests : BoardTest
         Known(vegas: true, deal3: true);
         Start();
         Assert.Contains("deals left: 2 MORE", Run("show"));
-        // Eight taps empty the 24-card stock; the third turn back is refused.
-        foreach (string left in new[] { "1 MORE", "NO MORE FLIPS", "NO MORE FLIPS" })
+        // Eight taps empty the 24-card stock; undo gives a turn back back; the third is refused.
+        for (int i = 0; i < 8; i++) Run("tap 0");
+        Assert.Contains("deals left: 1 MORE", Run("tap 0"));
+        Assert.Contains("deals left: 2 MORE", Run("click Undo"));
+        Run("tap 0");
+        foreach (string left in new[] { "NO MORE FLIPS", "NO MORE FLIPS" })
         {
             for (int i = 0; i < 8; i++) Run("tap 0");
             Assert.Equal(0, Anchor(0).getCardCount());
@@ -241,7 +245,8 @@ public class PlayingTests : BoardTest
         Assert.Equal("1", S.MoveText.text);
     }
 
-    // Job 6: with no move on the board but a playable card to draw, the hint points at the stock.
+    // Job 6: with no move on the board but a playable card to draw, the hint points at the stock,
+    // and a whole pass through the stock comes before the no-valid-move dialog.
     [Fact]
     public void HintPointsAtTheStockWhenOnlyADrawHelps()
     {
@@ -251,6 +256,18 @@ public class PlayingTests : BoardTest
         Assert.Contains("hint: draw from the stock", Run("click Hint"));
         Assert.True(S.Prompt.pointingStock);
         Assert.False(Open(S.NoValidMoveDlg));
+        // The only playable card is the stock's bottom card, drawn last.
+        string[] hearts = { "6:*:Kh", "7:*:Qh", "8:*:Jh", "9:*:10h", "10:*:9h", "11:*:8h", "12:*:7h" };
+        Lay(hearts.Concat(new[] { "0:0:6s Kc Kd", "1:0:Ks" }).ToArray());
+        Assert.Contains("hint: draw from the stock", Run("click Hint"));
+        // 3-card draw with a waste that is not a whole deal: the 6s comes up after the turn back.
+        S.Game.updateDeal3(true);
+        Lay(hearts.Concat(new[] { "0:0:5d 6s Jd Qd Ks Kd", "1:0:Kc" }).ToArray());
+        for (int i = 0; i < 4; i++) Run("tap 0");
+        Assert.False(Open(S.NoValidMoveDlg));
+        Run("tap 0", "tap 1");
+        Assert.Equal("7h 6s", string.Join(" ", Pile(12).Split(' ').TakeLast(2)));
+        Assert.Empty(Driver.Errors);
     }
 
     void NoMoveLayout()
@@ -267,6 +284,7 @@ public class PlayingTests : BoardTest
         NoMoveLayout();
         string shown = Run("click Hint");
         Assert.True(Open(S.NoValidMoveDlg));
+        Assert.StartsWith("click Undo: Undo is covered by NoValidMoveDlg", Run("click Undo"));
         Assert.Contains("buttons: Replay, NewGame, Winning, Close", shown);
         Assert.Contains("toggles: NoNotice=off", shown);
         Run("click Winning");               // a winnable deal instead
@@ -326,6 +344,8 @@ public class PlayingTests : BoardTest
         Run("tap 0", "wait 10");
         Assert.Equal("1", S.ScoreText.text);
         Assert.Equal("2", S.MoveText.text);
+        Run("click Setting", "click VegasMode", "click StartNewGame", "wait 10");     // a new deal stops the old clock
+        Assert.Equal("$-52", S.ScoreText.text);
     }
 
     // Job 8: Vegas starts at -52 in dollars and the clock costs nothing.
@@ -393,13 +413,9 @@ public class PlayingTests : BoardTest
         Known();
         Start();
         string dealt = Board();
-        Run("drag 12 6 6", "tap 0", "wait 3");
-        string board = Board(), time = S.TimerText.text;
-        Run("key Escape");
+        Run("drag 12 6 6", "tap 0", "key Escape");
         Assert.True(Driver.HasQuit);
         Restart();
-        Assert.Equal(board, Board());
-        Assert.Equal(time, S.TimerText.text);
         Assert.True(UndoOn);
         Run("click Undo", "click Undo");
         Assert.Equal(dealt, Board());

@@ -184,13 +184,15 @@ public class RulesTests : BoardTest
         Start();
         Run("drag 12 6 6");
         for (int i = 0; i < 9; i++) Run("tap 0");
-        Run("tap 0", "wait 4");
+        Run("click NoValidMoveDlg/Close", "tap 0", "wait 4");
+        Run("click Setting", "click VegasMode", "click ResumeGame", "click Close");     // Vegas scoring off for the next deal
         string board = Cards(), history = JsonMapper.ToJson(S.Game.getMoveHistory());
         int score = S.Game.getGameScore();
         float time = S.Game.getGameTime();
         Assert.Equal(1, R.getDealsLeft());
         S.Game.saveGame();
         Restart();
+        Assert.Contains("deals left: 1 MORE", Run("show"));
         Assert.Equal(board, Cards());
         Assert.Equal(history, JsonMapper.ToJson(S.Game.getMoveHistory()));
         Assert.Equal(score, S.Game.getGameScore());

@@ -9,6 +9,7 @@ public class StartTests : BoardTest
     {
         Start();
         Assert.True(S.InputNameDlg.gameObject.activeSelf);
+        Assert.Contains("is covered by InputNameDlg", Run("tap 0"));
         Assert.Equal(24, Anchor(0).getCardCount());
         for (int col = 0; col < 7; col++)
         {
@@ -36,6 +37,19 @@ public class StartTests : BoardTest
         Assert.Equal(1, LocalDB.getPlayCount(false));
         Assert.False(Open(S.InputNameDlg));
         Assert.Empty(Driver.Errors);
+    }
+
+    // The host: an exception of the game's code is reported as the engine reports one, and the
+    // state is printed as after any command.
+    [Fact]
+    public void AGameExceptionIsReportedAndTheStatePrinted()
+    {
+        Known();
+        Start();
+        S.TrophyRoomDlg.items = new TrophyItem[0];      // a scene whose trophy room has no tiles
+        string shown = Run("click Daily", "click TrophyRoom");
+        Assert.Contains("[TrophyRoomDlg]", shown);
+        Assert.Contains(Driver.Errors, e => e.Contains("IndexOutOfRangeException"));
     }
 
     // Job 1: on a new day with the daily reminder on, the calendar opens before any deal.

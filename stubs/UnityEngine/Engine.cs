@@ -162,7 +162,7 @@ namespace UnityEngine
                 return t;
             }
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (go.GetComponent(req.m_Type0) == null) AddComponent(go, req.m_Type0);
+                if (go.GetComponent(req.requiredType) == null) AddComponent(go, req.requiredType);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = go;
             go.components.Add(c);

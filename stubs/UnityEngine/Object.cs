@@ -226,8 +226,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public Type requiredType;
+        public RequireComponent(Type requiredComponent) { requiredType = requiredComponent; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
