@@ -1134,23 +1134,23 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
     }
 
     /// <summary>
-    /// The score never drops below zero here, so a negative total, such as the -52 Vegas opening,
-    /// reads 0 after the first call.
+    /// Outside Vegas the score never drops below zero. A Vegas total keeps its sign, from the -52
+    /// opening on, and is written with its dollar sign by updateUI.
     /// </summary>
     public void updateScore(int addScore) {
         gameScore += CalScore(addScore);
-        if (gameScore < 0) {
+        if (gameScore < 0 && !rules.isVegasMode()) {
             gameScore = 0;
         }
-        scoreText.text = gameScore.ToString();
+        updateUI();
     }
 
     public void reduceScore(int reduceScore) {
         gameScore -= reduceScore;
-        if (gameScore < 0) {
+        if (gameScore < 0 && !rules.isVegasMode()) {
             gameScore = 0;
         }
-        scoreText.text = gameScore.ToString();
+        updateUI();
     }
 
     public void updateUI() {

@@ -44,9 +44,9 @@ public class SettingDlg : BasePopupUI
 
         init();
 
-        // Hiding the card back, card face or theme dialog re-runs init, so the previews pick up
-        // the new choice. The language dialog gets no callback here.
-        cardBackDlg.onHideCallback = cardFaceDlg.onHideCallback = themeDlg.onHideCallback = init;
+        // Hiding the card back, card face, theme or language dialog re-runs init, so the previews
+        // pick up the new choice.
+        cardBackDlg.onHideCallback = cardFaceDlg.onHideCallback = themeDlg.onHideCallback = languageDlg.onHideCallback = init;
     }
 
     public override void hide(bool immediate = false, Action hideCompleteEvent = null)

@@ -289,6 +289,7 @@ public class DialogTests : BoardTest
         Run("click CardFace", "click CardFace2", "click Cancel");
         Run("click Theme", "click Theme0", "click Cancel");
         Run("click Language", "click French", "click Cancel");
+        Assert.Equal("Français", Txt(S.SettingDlg.languagePanel, "Text"));
 
         void Check()
         {

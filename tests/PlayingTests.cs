@@ -344,6 +344,8 @@ public class PlayingTests : BoardTest
         Run("tap 0", "wait 10");
         Assert.Equal("1", S.ScoreText.text);
         Assert.Equal("2", S.MoveText.text);
+        Run("wait 10");
+        Assert.Equal("0", S.ScoreText.text);                 // a standard score stops at 0
         Run("click Setting", "click VegasMode", "click StartNewGame", "wait 10");     // a new deal stops the old clock
         Assert.Equal("$-52", S.ScoreText.text);
     }
@@ -357,6 +359,13 @@ public class PlayingTests : BoardTest
         Assert.Equal("$-52", S.ScoreText.text);
         Run("tap 0", "wait 25");
         Assert.Equal("00:25", S.TimerText.text);
+        Assert.Equal("$-52", S.ScoreText.text);
+        Lay("1:0:Ah 5c", "6:0:6h");
+        Run("drag 1 1 6");                                   // between piles: nothing
+        Assert.Equal("$-52", S.ScoreText.text);
+        Run("drag 1 0 2");
+        Assert.Equal("$-47", S.ScoreText.text);
+        Run("click Undo");
         Assert.Equal("$-52", S.ScoreText.text);
     }
 
