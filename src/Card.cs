@@ -403,7 +403,9 @@ public class Card : MonoBehaviour
 		face.gameObject.SetActive (false);
 		trans.SetParent (Game.instance.dealPosTrans);
 		// Puts the card back on the deal pile in the Awake state; the anchor is dropped so no
-		// later move reparents it.
+		// later move reparents it, and a running flip or glide is stopped.
+		StopCoroutine ("OverTurn");
+		enabled = false;
 		trans.localPosition = curPos = initPos = Vector3.zero;
 		trans.localRotation = Quaternion.identity;
 		curstate = CardState.Idle;

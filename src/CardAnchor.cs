@@ -573,7 +573,7 @@ public class CardAnchor : MonoBehaviour
                         result1 = isSeqAsc(i + 1, i);
                         break;
                     case SeqType.Dsc:
-                        result1 = !isSeqAsc(i + 1, i);
+                        result1 = isSeqAsc(i, i + 1);
                         break;
                     case SeqType.Seq:
                         result1 = isSeqAsc(i + 1, i) || isSeqAsc(i, i + 1);

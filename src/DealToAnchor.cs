@@ -15,9 +15,9 @@ public class DealToAnchor : CardAnchor
         card.setHidden(false, true);
         resetAllCardsSibling();
         // Only the last three indices are moved; setCardPos skips negative indices when there are
-        // fewer cards.
-        setCardPos(cardCount - 3, action);
-        setCardPos(cardCount - 2, action);
+        // fewer cards. The action runs once, when the new card lands.
+        setCardPos(cardCount - 3, null);
+        setCardPos(cardCount - 2, null);
          setCardPos(cardCount - 1, () =>
         {
             if (action != null) action();

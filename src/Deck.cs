@@ -93,11 +93,11 @@ public class Deck  {
 	
 	public void shuffle(){
 		int rand;
-		for (int i = cardCount-1; i > 1; i--)
+		for (int i = cardCount-1; i > 0; i--)
 		{
-			// Random.Range with int bounds excludes the upper bound, so a card never swaps with
-			// itself, and the loop stops before index 1.
-			rand = Random.Range(0, i);
+			// Random.Range with int bounds excludes the upper bound, so i + 1 lets a card stay
+			// where it is.
+			rand = Random.Range(0, i + 1);
 			card = cardList[rand];
 			cardList[rand] = cardList[i];
 			cardList[i] = card;

@@ -335,16 +335,17 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
             pauseTime = Time.realtimeSinceStartup;
         }
         else {
-            // Returning after more than 10 seconds in the background shows an ad. showAd is set
-            // around the call so that a pause triggered by the ad itself does not start another
+            // Returning after more than 10 seconds in the background shows an ad. showAd stays set
+            // until the next return, so the pause that the ad itself causes does not start another
             // one.
             if (!showAd && pauseTime + 10 < Time.realtimeSinceStartup) {
                 showAd = true;
                 RiseSdk.Instance.ShowAd("passlevel");
-                showAd = false;
                 return;
-            }else
+            }else {
+                showAd = false;
                 pauseTime = 0;
+            }
         }
     }
     /// <summary>
@@ -541,7 +542,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
             case ("Hint"): {
                     AudioPlayer.instance.playSound(Global.GameSound.button.ToString());
                     canhint = false;
-                    for (int i = 0; i < 51; i++) {
+                    for (int i = 0; i < 52; i++) {
 
                         canhint = canhint || cards[i].IsMoving;
 
@@ -752,7 +753,6 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
             }else {
                 showAd = true;
                 RiseSdk.Instance.ShowAd("passlevel");
-                showAd = false;
             }
             AudioPlayer.instance.playSound(Global.GameSound.newdeal.ToString());
         }, 1);
@@ -799,7 +799,6 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
             {
                 showAd = true;
                 RiseSdk.Instance.ShowAd("passlevel");
-                showAd = false;
             }
             AudioPlayer.instance.playSound(Global.GameSound.newdeal.ToString());
         }, 1);

@@ -1046,7 +1046,9 @@ public abstract class Rules
             // schedules itself again while autoplay is set.
             if (canAutoCollect())
             {
-                Game.instance.onClick(new GameObject("AutoCollect"));
+                GameObject autoCollect = new GameObject("AutoCollect");
+                Game.instance.onClick(autoCollect);
+                GameObject.Destroy(autoCollect);
             }
             else
             {
@@ -1326,9 +1328,9 @@ public abstract class Rules
                 if (vegasMode)
                 {
                     // In Vegas, switching draw mode moves the redeal budget by 2 so used redeals
-                    // still count, e.g. 1 left in three-card becomes -1 in one-card.
+                    // still count; one-card draw keeps at least 0, as -1 means unlimited.
                     if (deal3)      dealsLeft += 2;
-                    else            dealsLeft -= 2;
+                    else            dealsLeft = Math.Max(dealsLeft - 2, 0);
                 }
                 else
                 {

@@ -78,6 +78,12 @@ public class DialogTests : BoardTest
         Assert.False(Open(S.GameOptionDlg));
         Assert.Equal(deal, Cards());
         Assert.Equal("0", S.MoveText.text);
+        Card top = Anchor(0).getAllCards()[23];      // restarted while it still turns over
+        Driver.Tap(top.gameObject);
+        Driver.Step();
+        S.Game.restartGame();
+        C.Settle();
+        Assert.False(top.transform.GetChild(0).gameObject.activeSelf);
 
         Run("click Game", "click StartNewGame");
         Assert.NotEqual(deal, Cards());
@@ -86,7 +92,7 @@ public class DialogTests : BoardTest
 
         Run("click Game", "click WinningDeal");
         Assert.Equal("Winnable deal", Mode);
-        Assert.Equal(4, LocalDB.getPlayCount(false));
+        Assert.Equal(5, LocalDB.getPlayCount(false));
 
         Run("click Game", "click Statistics");
         Assert.True(Open(S.StatisticsDlg));

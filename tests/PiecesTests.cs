@@ -381,6 +381,8 @@ public class PiecesTests : SceneTest
         Assert.Equal(two.cardList.Select(c => c.getValue() * 10 + c.getSuit()), two.getCardData().Select(c => c.value * 10 + c.suit));
         Deck one = new Deck(1, 1);      // 1 suit: four packs of one suit
         Assert.Equal(expected(4, 1), cards(one));
+        Assert.Contains(Enumerable.Range(0, 20).Select(_ => new Deck(1)), d =>      // a card may stay in its place
+            d.cardList.Take(52).Where((c, i) => c.getValue() == i % 13 + 1 && c.getSuit() == i / 13).Any());
 
         S.Game.cards = S.Cards.Concat(Enumerable.Range(0, 52).Select(i => UnityEngine.Object.Instantiate<Card>(S.CardPrefab))).ToArray();
         Deck full = new Deck(2);

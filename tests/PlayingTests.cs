@@ -155,7 +155,9 @@ public class PlayingTests : BoardTest
     {
         Known();
         Start();
-        Lay("2:0:Ah", "6:0:Kh", "7:1:9d Qs Jh", "8:0:2h", "9:1:4c Ks", "10:0:Qd Jc 10d 9c 8d 7c 6d 5c", "11:0:Kc");
+        Lay("2:0:Ah", "6:0:Kh", "7:1:9d Qs Jh", "8:0:2h", "9:1:4c Ks", "10:0:Qd Jc 10d 9c 8d 7c 6d 5c", "11:0:Kc", "12:0:Qh 10s");
+        Run("drag 12 0 11");        // not a run
+        Assert.Equal("Qh 10s", Pile(12));
         Run("drag 7 1 6");
         Assert.Equal("Kh Qs Jh", Pile(6));
         Assert.False(CardOf("9d").getHidden());

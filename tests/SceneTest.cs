@@ -23,7 +23,7 @@ public abstract class SceneTest : IDisposable
         Environment.SetEnvironmentVariable("SOLITAIRE_DATA", DataDir);
         ResetStatics();
         Driver.Reset();
-        Driver.Seed(1234);
+        Driver.Seed(282);
     }
 
     public void Dispose()
