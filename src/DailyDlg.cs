@@ -80,9 +80,9 @@ public class DailyDlg : BasePopupUI
         tomonth = DateTime.Today.Month;
         today = DateTime.Today.Day;
 
-        // A new month appends a fresh record before the index below is taken, so the last entry is
-        // always the current month.
-        if (!LocalDB.hasDailyMonth() || tomonth != LocalDB.getDailyMonth())
+        // A new month (or the same month of a later year) appends a fresh record before the index
+        // below is taken, so the last entry is always the current month.
+        if (!LocalDB.hasDailyMonth() || tomonth != LocalDB.getDailyMonth() || toyear != Global.dailydata[Global.dailydata.Count - 1].year)
         {
             clear();
         }

@@ -26,7 +26,7 @@ public class DragTest : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 		isOnDrag = true;
 		siblingIndex ++;
 		panelRectTransform.transform.SetSiblingIndex(siblingIndex);
-		panelStartlPosition = panelRectTransform.localPosition;
+		panelStartlPosition = panelRectTransform.anchoredPosition;
 		// The press point and the panel's start position are both kept so OnDrag can apply offsets
 		// from them.
 		RectTransformUtility.ScreenPointToLocalPointInRectangle(

@@ -122,7 +122,8 @@ public abstract class ExpressionParser
         GetOPeratorList(_res);
 
         // Each pass reduces one innermost parenthesised group, or the whole string if none is
-        // left, then rescans; it stops once no operator index remains in the list.
+        // left, then rescans; it stops once no operator index remains in the list, and brackets
+        // still around the number, as from "((1+2))", are dropped.
         while (m_operatorList.Count != 0)
         {
             int _frontRIdx = 0;
@@ -173,7 +174,7 @@ public abstract class ExpressionParser
             GetOPeratorList(_res);
         }
 
-        return _res;
+        return _res.Trim('(', ')');
     }
 
     // A result is written back in plain decimal form: the sign of an exponent (1E-05) would be

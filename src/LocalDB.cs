@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -192,10 +193,10 @@ public sealed class LocalDB
         soundOn = Global.intToBool(PlayerPrefs.GetInt(SOUND, 1));
         musicOn = Global.intToBool(PlayerPrefs.GetInt(MUSIC, 1));
         allwinning = Global.intToBool(PlayerPrefs.GetInt(ALLWINNING, 0));
-        // preDate is written with ToLongDateString and parsed back with DateTime.Parse, so both
-        // must run under the same culture or the parse can throw.
+        // preDate is written and parsed in the invariant culture, so a change of the device's
+        // language cannot break the parse; a date kept in another form reads as no date yet.
         if (isExistPreDate())
-            preDate = DateTime.Parse(PlayerPrefs.GetString(PREDATE));
+            DateTime.TryParse(PlayerPrefs.GetString(PREDATE), CultureInfo.InvariantCulture, DateTimeStyles.None, out preDate);
     }
     
     public static void save()
@@ -650,7 +651,7 @@ public sealed class LocalDB
     public static void updatePreDate(DateTime date)
     {
         preDate = date;
-        PlayerPrefs.SetString(PREDATE, date.ToLongDateString());
+        PlayerPrefs.SetString(PREDATE, date.ToString("D", CultureInfo.InvariantCulture));
     }
 
     public static bool isExistPreDate()

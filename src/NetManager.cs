@@ -116,7 +116,8 @@ public class NetManager
 			});
 		}
 		// The thresholds only match this level once its tables are loaded. Otherwise the
-		// fewest-moves table is loaded (type 3) and Submit runs again when it finishes.
+		// high-score, best-time and fewest-moves tables are loaded (type 0) and Submit runs again
+		// when they finish.
 		if (NetManager.index == index)
 		{
 			SubmitHighScore(index, gameScore, listener);
@@ -128,7 +129,7 @@ public class NetManager
 			System.Action<bool> ac = delegate (bool done) {
 				if (done) Submit(index, gameScore, move, time, listener);
 			};
-			LoadRankingData(index, 3, ac);
+			LoadRankingData(index, 0, ac);
 		}
 	}
 	
@@ -288,7 +289,7 @@ public class NetManager
 		// An empty or null list fills placeholder rows whose rank column is the row number.
 		if (string.Equals(json, "[]") || json == null)
 		{
-			for (int i = 0; i < fewestMovesRankInfo.GetLength(0) - 1; i++)
+			for (int i = 0; i < fewestMovesRankInfo.GetLength(0); i++)
 			{
 				myMove = 0;
 				fewestMovesRankInfo[i, 0] = i.ToString();
@@ -323,7 +324,7 @@ public class NetManager
 		firstGameHasDone = true;
 		if (string.Equals(json, "[]") || json == null)
 		{
-			for (int i = 0; i < firstGameRankInfo.GetLength(0) - 1; i++)
+			for (int i = 0; i < firstGameRankInfo.GetLength(0); i++)
 			{
 				firstGameRankInfo[i, 0] = i.ToString();
 				firstGameRankInfo[i, 1] = "----";

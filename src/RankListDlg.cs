@@ -143,10 +143,11 @@ public class RankListDlg : BaseUI
             myMovesGo.SetActive(false);
 
             Loading.SetActive(true);
-            // On failure the placeholders remain and the loading indicator stays visible.
+            // On failure the placeholders remain and the loading indicator stays visible. A table
+            // that comes in after another tab was chosen or the dialog closed is kept, not shown.
             NetManager.LoadRankingData(index, 2, ok =>
             {
-                if (!ok)
+                if (!ok || !firstGameTg.isOn)
                     return;
                 SetfirstGameTextData();
                 Loading.SetActive(false); 
@@ -215,7 +216,7 @@ public class RankListDlg : BaseUI
             Loading.SetActive(true);
             NetManager.LoadRankingData(index, 3, ok =>
             {
-                if (!ok)
+                if (!ok || !fewestMovesTg.isOn)
                     return;
                 SetfewestMovesTextData();
                 Loading.SetActive(false);

@@ -31,8 +31,9 @@ public class StatisticsDlg : BaseUI
     {
         base.show(body, showCompleteEvent);
         // Unity fires a toggle's value-changed event only when isOn actually changes, so if
-        // overview is already on, this line alone triggers nothing.
+        // overview is already on, this line alone triggers nothing and the numbers are read here.
         overviewToggle.isOn = true;
+        updateNum();
     }
 
     void updateNum()

@@ -300,6 +300,7 @@ public class TouchLine {
 
             Object.Destroy(_lineObj);
         }
+        lineRenderList.Clear();
     }
 
     /// <summary>

@@ -34,9 +34,9 @@ public class TrophyItem : MonoBehaviour
     public void SetState(State newstate)
     {
 
-        // Setting the current state again does nothing. A reused tile already in Ing therefore
-        // keeps its content visibility from the earlier month's data.
-        if (curstate == newstate)
+        // Setting the current state again does nothing, but for Ing, whose content visibility
+        // depends on the month of the tile's data.
+        if (curstate == newstate && newstate != State.Ing)
         {
             return;
         }
@@ -51,8 +51,7 @@ public class TrophyItem : MonoBehaviour
                 ing.SetActive(true);
                 content.gameObject.SetActive(false);
 				// Content is shown only for the tile whose month is the current calendar month.
-				// The year is ignored.
-				if (System.DateTime.Today.Month == data.month) 
+				if (System.DateTime.Today.Month == data.month && System.DateTime.Today.Year == data.year) 
 				{
 					content.gameObject.SetActive (true);
 				}

@@ -318,6 +318,14 @@ public class DailyTests : BoardTest
         Assert.Equal("----", Txt("MyScore/Score"));
         Assert.Equal("01:15", Txt("RankListDlg/BestTime"));
         Assert.Equal("--:--", Txt("RankListDlg/MyTime"));
+        RankListDlg r = S.RankListDlg;
+        foreach (Toggle tab in new[] { r.firstGameTg, r.fewestMovesTg })
+        {
+            tab.isOn = true;
+            r.highScoreTg.isOn = true;              // back before the tab's table came in
+            Driver.Step(2);
+            Assert.Equal("500", Txt("Row1/Score"));
+        }
         Run("click FirstGameTab");
         Assert.Equal("300", Txt("Row1/Score"));
         Run("click FewestMovesTab");
@@ -394,9 +402,9 @@ public class DailyTests : BoardTest
         NetManager.Submit(5, 700, 80, 90);
         Driver.Step(2);
         Assert.Contains("\"s\":700", Own("high_5"));
-        NetManager.Submit(6, 800, 70, 80);      // another day's tables: loaded first, then sent
+        NetManager.Submit(6, 400, 70, 80);      // another day's tables: loaded first, then sent
         Driver.Step(4);
-        Assert.Contains("\"s\":800", Own("high_6"));
+        Assert.Contains("\"s\":400", Own("high_6"));
 
         List<bool> first = new List<bool>(), second = new List<bool>();
         NetManager.LoadRankingData(5, 0, first.Add);
@@ -466,6 +474,14 @@ public class DailyTests : BoardTest
         DailyOfMonthData p = Global.dailydata[0], t = Global.dailydata[1];
         Assert.Equal(new[] { Prev.Year, Prev.Month, 15, 2, 31, 1, 2 }, new[] { p.year, p.month, p.count, p.cup, p.crowns.Length, p.crowns[0], p.crowns[30] });
         Assert.Equal(new[] { Today.Year, Today.Month, 0, 0, 31, 0 }, new[] { t.year, t.month, t.count, t.cup, t.crowns.Length, t.crowns.Sum() });
+        CultureInfo was = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");     // today's check kept in one language,
+        LocalDB.updatePreDate(Today);
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");     // the next launch in another
+        Restart();
+        CultureInfo.CurrentCulture = was;
+        Assert.Equal(Today, LocalDB.preDate);
+        Assert.False(S.DailyDlg.gameObject.activeSelf);
         Assert.Empty(Driver.Errors);
     }
 

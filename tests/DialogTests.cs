@@ -130,6 +130,8 @@ public class DialogTests : BoardTest
         Assert.Equal("0 0 0% --:--:-- --- 0", Shown());
         Assert.Equal(0, LocalDB.getPlayCount(true) + LocalDB.getPlayCount(false) + LocalDB.getGameWinCount(false) + LocalDB.getHighScore(true));
         Assert.Equal(999999, LocalDB.getFastestWinTime(false));
+        Run("click StatisticsDlg/Close", "click StartNewGame", "click Game", "click Statistics");
+        Assert.Equal("0 1 0% --:--:-- --- 0", Shown());     // opened again on the overview: the new deal counts
         Assert.Empty(Driver.Errors);
     }
 

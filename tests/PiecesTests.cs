@@ -129,6 +129,7 @@ public class PiecesTests : SceneTest
         Assert.Equal(3, Eval("-2+5"));
         Assert.Equal(-6, Eval("2*-3"));
         Assert.Equal(-9, Eval("1+2*-3-4"));
+        Assert.Equal(-120, Eval("2*-3*4*5"));
         Assert.Equal(5, Eval("2-(-3)"));
         Assert.Equal(10, Eval("3^+1"));
         Assert.Equal(25, Eval("(2+3)^"));
@@ -186,6 +187,19 @@ public class PiecesTests : SceneTest
         line.ReleaseLineParams(true);
         Driver.Step();
         Assert.Equal(0, parent.childCount);
+
+        // A straight line keeps one segment, from the first touch to the pointer: no closed shape.
+        line.SetStraightLine(true);
+        Driver.PointerDown(pen.gameObject, new Vector2(300, 300));
+        line.SetFirstTouchPoint(line.GetScreenToWorldPoint());
+        Driver.Step();
+        foreach (Vector2 p in new[] { new Vector2(800, 300), new Vector2(800, 800) })
+        {
+            Driver.PointerMove(p);
+            Driver.Step();
+        }
+        Assert.Single(line.lineRenderList);
+        Assert.False(line.IsLinesClosed());
         Assert.Empty(Driver.Errors);
     }
 
