@@ -117,11 +117,11 @@ public class Deck  {
 	}
 	
 	public void saveGameStartData(Rules.RuleType type){
-		LocalDB.updateGameStartData(LitJsonX.JsonMapper.ToJson(cardDataList), type);
+		LocalDB.updateGameStartData(LitJson.JsonMapper.ToJson(cardDataList), type);
 	}
 	
 	public void saveDailyData(string id){
-      FileManager.CreateFile(Application.dataPath + "/StreamingAssets", "Solitaire", (Rules.RuleType.Solitaire).ToString()+((id).ToString()+"True"), LitJsonX.JsonMapper.ToJson(cardDataList));
+      FileManager.CreateFile(Application.dataPath + "/StreamingAssets", "Solitaire", (Rules.RuleType.Solitaire).ToString()+((id).ToString()+"True"), LitJson.JsonMapper.ToJson(cardDataList));
 	}
 	
 	public CardData[] getCardData(){

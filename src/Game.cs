@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 using XUtils;
-using LitJsonX;
+using LitJson;
 
 /// <summary>
 /// Central controller of one card game: turns pointer input into grabs, drags and taps, keeps the

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using LitJsonX;
+using LitJson;
 using UnityEngine.EventSystems;
 
 public class Global : MonoBehaviour

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LitJsonX;
+using LitJson;
 using XUtils;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using LitJsonX;
+using LitJson;
 
 /// <summary>
 /// 规则类，此类包含游戏里规则的实现。

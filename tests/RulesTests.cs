@@ -1,5 +1,5 @@
 using System.Linq;
-using LitJsonX;
+using LitJson;
 using UnityEngine;
 using Xunit;
 
