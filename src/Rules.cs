@@ -1320,10 +1320,10 @@ public abstract class Rules
         /// </summary>
         public override void updateDeal3()
         {
-            bool bbb = deal3;
+            bool wasDeal3 = deal3;
             deal3 = LocalDB.solitaireDeal3;
 
-            if (bbb != deal3)
+            if (wasDeal3 != deal3)
             {
                 if (vegasMode)
                 {

@@ -17,10 +17,9 @@ public class ShapeUtility {
     }
 
     //判定两线段是否平行
-    static bool pall(Vector3 p1, Vector3 p2, Vector3 p3, Vector3 p4)
+    static bool isNotParallel(Vector3 p1, Vector3 p2, Vector3 p3, Vector3 p4)
     {
-        // Despite the name, returns true when the segments are NOT parallel, i.e. when the cross
-        // product is nonzero.
+        // True when the cross product is nonzero.
         if (Mathf.Abs((p1.y - p2.y) * (p3.x - p4.x) - (p1.x - p2.x) * (p3.y - p4.y)) != 0)
         {
             return true;
@@ -127,7 +126,7 @@ public class ShapeUtility {
             for (int k = 0; k < n; k++)
             {
                 //当 直线平行
-                if (pall(p0, q, p[k], p[k + 1]))
+                if (isNotParallel(p0, q, p[k], p[k + 1]))
                 {
                     flag = 1;
                     break;
