@@ -1,5 +1,5 @@
-// The daily challenge, trophy room, player name, rank list, ads and SDK calls (jobs 19-23), the
-// winnable deal and the daily deal of a date (issue 5), and the rules they rest on.
+// The daily challenge, trophy room, player name, rank list, ads and SDK calls, the winnable deal
+// and the daily deal of a date, and the rules they rest on.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -101,10 +101,10 @@ public class DailyTests : BoardTest
         return json;
     }
 
-    // ---- the jobs ----
+    // ---- played through the host ----
 
     [Fact]
-    public void CalendarShowsTheMonthWithCrownsAndOpensItsPages()      // job 19
+    public void CalendarShowsTheMonthWithCrownsAndOpensItsPages()
     {
         Player(d => { d.crowns[PastDay - 1] = 1; d.count = 1; });
         Run("click Daily");
@@ -160,7 +160,7 @@ public class DailyTests : BoardTest
     }
 
     [Fact]
-    public void DailyGameGivesTheSameDealForTheSameDateWithItsOptionsAndQuitDialog()     // job 20, issue 5
+    public void DailyGameGivesTheSameDealForTheSameDateWithItsOptionsAndQuitDialog()
     {
         Player(d => { });
         Run("click Daily", "click StartPlay");
@@ -205,7 +205,7 @@ public class DailyTests : BoardTest
     }
 
     [Fact]
-    public void WinningADailyGivesCrownsCountsTheCupSubmitsAndShowsTheVictory()     // job 20
+    public void WinningADailyGivesCrownsCountsTheCupSubmitsAndShowsTheVictory()
     {
         Player(d => { });
         IvyCloud.AddOtherPlayer("Zed", "high_" + Board(Today), 999999);
@@ -257,7 +257,7 @@ public class DailyTests : BoardTest
     }
 
     [Fact]
-    public void TrophyRoomShowsATilePerMonthWithItsCup()       // job 21
+    public void TrophyRoomShowsATilePerMonthWithItsCup()
     {
         Player(d => { for (int i = 0; i < 28; i++) d.crowns[i] = 1; d.count = 28; d.cup = 3; });
         LocalDB.deleteStartMonth();             // a player since the month before, with no record for it
@@ -290,7 +290,7 @@ public class DailyTests : BoardTest
     }
 
     [Fact]
-    public void PlayerNameGoesToTheLeaderboardAndTheRankListShowsItsTabs()      // job 22
+    public void PlayerNameGoesToTheLeaderboardAndTheRankListShowsItsTabs()
     {
         Start();
         IvyCloud.AddOtherPlayer("Bob");
@@ -338,7 +338,7 @@ public class DailyTests : BoardTest
     }
 
     [Fact]
-    public void AdsBannerShareRateAndExitReachTheSdk()     // job 23
+    public void AdsBannerShareRateAndExitReachTheSdk()
     {
         KnownPlayer();
         Start();
@@ -486,7 +486,7 @@ public class DailyTests : BoardTest
     }
 
     [Fact]
-    public void WinnableDealIsWonByPlayingTheGamesOwnMoves()       // issue 5
+    public void WinnableDealIsWonByPlayingTheGamesOwnMoves()
     {
         KnownPlayer();
         Start();

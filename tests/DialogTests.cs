@@ -1,4 +1,4 @@
-// Jobs 12-18 (game options, statistics, high scores, settings, appearance, help, rating/share/quit)
+// Game options, statistics, high scores, settings, appearance, help, rating, share and quit,
 // driven through the host's dialogs, and the rules they rest on: statistics per deal mode, the
 // 7-place high-score table and the clock format.
 using System;
@@ -64,7 +64,6 @@ public class DialogTests : BoardTest
 
     static string Sprite(Component c) { return c.GetComponent<Image>().sprite.name; }
 
-    // Job 12.
     [Fact]
     public void GameOptionsRestartTheDealDealNewAndWinnableGamesAndOpenStatisticsAndScores()
     {
@@ -103,7 +102,6 @@ public class DialogTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 13.
     [Fact]
     public void StatisticsShowOverviewAndEachDealModeAndResetOnlyAfterYes()
     {
@@ -141,7 +139,6 @@ public class DialogTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 14.
     [Fact]
     public void HighScoresListTheSevenBestWithTheirTimesAndShareReachesTheSdk()
     {
@@ -175,7 +172,7 @@ public class DialogTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 15: the switches, their effect and their stored values, kept after a restart.
+    // The switches, their effect and their stored values, kept after a restart.
     [Fact]
     public void SettingSwitchesTakeEffectAndAreKept()
     {
@@ -223,7 +220,7 @@ public class DialogTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 15: Vegas scoring asks whether to deal anew or switch at once, and locks always-winnable.
+    // Vegas scoring asks whether to deal anew or switch at once, and locks always-winnable.
     [Fact]
     public void VegasScoringSwitchesByNewGameOrAtOnceAndLocksAlwaysWinnable()
     {
@@ -265,7 +262,7 @@ public class DialogTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 15 (exit) and the quit dialog of job 18.
+    // The settings' exit and the quit dialog.
     [Fact]
     public void ExitOpensTheQuitDialogThatLeavesOrStays()
     {
@@ -283,7 +280,6 @@ public class DialogTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 16.
     [Fact]
     public void CardBackFaceThemeAndLanguageChangeAtOnceAndAreKept()
     {
@@ -326,7 +322,6 @@ public class DialogTests : BoardTest
         return JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path.Combine(Application.dataPath, "Resources", "Data", name + ".json")));
     }
 
-    // Job 17.
     [Fact]
     public void HelpShowsEachTabInTheChosenLanguage()
     {
@@ -350,7 +345,7 @@ public class DialogTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 18: the rating prompt after a win until rated; the new card back after the first share.
+    // The rating prompt after a win until rated; the new card back after the first share.
     [Fact]
     public void RatingPromptFollowsWinsUntilRatedAndTheFirstShareGivesANewCardBack()
     {

@@ -1,4 +1,4 @@
-// Jobs 24-28: the debug and test components (AutoPlay, the win-celebration driver, the FPS and
+// The debug and test components (AutoPlay, the win-celebration driver, the FPS and
 // Auto_SendData overlays) and the pieces the game offers to callers (ExpressionParser,
 // ShapeUtility/TouchLine, the scene helpers, Deck).
 using System;
@@ -37,7 +37,7 @@ public class PiecesTests : SceneTest
         Assert.True((expected - actual).magnitude < tolerance, "expected " + expected + ", was " + actual);
     }
 
-    // Job 24: the AUTOPLAY button plays on its own, stops on a second press, and hands over to
+    // The AUTOPLAY button plays on its own, stops on a second press, and hands over to
     // auto-collect, which wins (this seeded deal is one the rules' auto play can solve).
     [Fact]
     public void AutoPlayButtonPlaysUntilAutoCollectWins()
@@ -61,7 +61,7 @@ public class PiecesTests : SceneTest
         Assert.Equal(new[] { "Take 0 seconds.Attempted to divide by zero." }, Driver.Errors);
     }
 
-    // Job 25: A, active with a chosen animation, lays the 52 cards out on the celebration anchor,
+    // A, active with a chosen animation, lays the 52 cards out on the celebration anchor,
     // runs the animation, sends them back to the foundations, shows the cleared screen, then the
     // win dialog.
     [Fact]
@@ -80,7 +80,7 @@ public class PiecesTests : SceneTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 25: the FPS label hides and shows the UI, 30 and 60 set the frame rate; Auto_SendData
+    // The FPS label hides and shows the UI, 30 and 60 set the frame rate; Auto_SendData
     // puts the test scores on the "...32" leaderboards.
     [Fact]
     public void FpsOverlayAndAutoSendData()
@@ -116,7 +116,7 @@ public class PiecesTests : SceneTest
         return float.Parse(new Calculator().ParseExpression(e));
     }
 
-    // Job 26: precedence, left-to-right order, parentheses, unary minus, the postfix ^ (square),
+    // Precedence, left-to-right order, parentheses, unary minus, the postfix ^ (square),
     // ~ (square root) and % (hundredth), and what bad input does.
     [Fact]
     public void ExpressionParserEvaluates()
@@ -150,7 +150,7 @@ public class PiecesTests : SceneTest
         void Update() { Line.GenerateTouchLine(); }
     }
 
-    // Job 27: point in polygon, and a touch line drawn through the pointer that closes on itself
+    // Point in polygon, and a touch line drawn through the pointer that closes on itself
     // (a lasso) and then tells what lies inside.
     [Fact]
     public void ShapeUtilityAndTouchLineLasso()
@@ -210,7 +210,7 @@ public class PiecesTests : SceneTest
         return go;
     }
 
-    // Job 28: the helpers that work on transforms, meshes, cameras, scenes and tweens.
+    // The helpers that work on transforms, meshes, cameras, scenes and tweens.
     [Fact]
     public void SceneHelpersOnTheirOwnObjects()
     {
@@ -296,7 +296,7 @@ public class PiecesTests : SceneTest
         Assert.Equal(new[] { "OnPointerUp" }, Driver.Errors);
     }
 
-    // Job 28: the UI helpers: a pause dialog that fades in (FadeInAnimation), grows its button
+    // The UI helpers: a pause dialog that fades in (FadeInAnimation), grows its button
     // (ButtonAnimation), freezes time once shown (PauseDlg), is told so by an animation event
     // (AnimatorControler); IgnoreUIEvent; the singletons.
     [Fact]
@@ -379,7 +379,7 @@ public class PiecesTests : SceneTest
         Assert.Contains("missing.png Load error", Driver.Errors[0]);
     }
 
-    // Job 28: Deck with several decks and with fewer suits (Spider-style packs).
+    // Deck with several decks and with fewer suits (Spider-style packs).
     [Fact]
     public void DeckWithSeveralDecksAndSuits()
     {

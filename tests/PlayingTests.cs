@@ -104,7 +104,7 @@ public abstract class BoardTest : SceneTest
 
 public class PlayingTests : BoardTest
 {
-    // Job 2: 1-card draw and the unlimited turn back.
+    // 1-card draw and the unlimited turn back.
     [Fact]
     public void DrawTurnsOneCardAndTheEmptyStockTurnsTheWasteBack()
     {
@@ -125,7 +125,7 @@ public class PlayingTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 2: 3-card draw under Vegas, two turn backs and the deals-left text.
+    // 3-card draw under Vegas, two turn backs and the deals-left text.
     [Fact]
     public void VegasThreeCardDrawTurnsTheWasteBackTwiceAndSaysSo()
     {
@@ -148,7 +148,7 @@ public class PlayingTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 3: drops of a card and of a run, King on an empty column, Ace pile; the uncovered card
+    // Drops of a card and of a run, King on an empty column, Ace pile; the uncovered card
     // turns up; an invalid drop goes back.
     [Fact]
     public void DragMovesCardsAndRunsWhereTheRulesAllowAndTurnsUpTheUncoveredCard()
@@ -182,7 +182,7 @@ public class PlayingTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 4: a tap plays to a foundation before a column, else to a column, else shakes.
+    // A tap plays to a foundation before a column, else to a column, else shakes.
     [Fact]
     public void TapSendsACardToAFoundationFirstThenToAColumnAndShakesWithNoTarget()
     {
@@ -203,7 +203,7 @@ public class PlayingTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 5: undo of a move with its flip and score, then of a draw; then the button is off.
+    // Undo of a move with its flip and score, then of a draw; then the button is off.
     [Fact]
     public void UndoRevertsTheLastMoveFlipAndDrawThenIsDisabled()
     {
@@ -224,7 +224,7 @@ public class PlayingTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 6 (issue 4): the hint on a dealt game names a move the game accepts.
+    // The hint on a dealt game names a move the game accepts.
     [Fact]
     public void HintOnADealtGameNamesALegalMove()
     {
@@ -247,7 +247,7 @@ public class PlayingTests : BoardTest
         Assert.Equal("1", S.MoveText.text);
     }
 
-    // Job 6: with no move on the board but a playable card to draw, the hint points at the stock,
+    // With no move on the board but a playable card to draw, the hint points at the stock,
     // and a whole pass through the stock comes before the no-valid-move dialog.
     [Fact]
     public void HintPointsAtTheStockWhenOnlyADrawHelps()
@@ -279,7 +279,7 @@ public class PlayingTests : BoardTest
         Lay("6:*:5h", "7:*:5d", "8:*:9h", "9:*:9d", "10:*:Jh", "11:*:Jd", "12:*:3h");
     }
 
-    // Job 6 (issue 4): with no move and nothing to draw, the no-valid-move dialog opens.
+    // With no move and nothing to draw, the no-valid-move dialog opens.
     [Fact]
     public void HintWithNoMoveOpensTheNoValidMoveDialog()
     {
@@ -301,7 +301,7 @@ public class PlayingTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 6 (issue 4): "don't remind me" keeps the dialog closed at the next hint.
+    // "Don't remind me" keeps the dialog closed at the next hint.
     [Fact]
     public void DontRemindMeKeepsTheNoValidMoveDialogClosed()
     {
@@ -313,7 +313,7 @@ public class PlayingTests : BoardTest
         Assert.Equal(0, LocalDB.getNoValidNotice());
     }
 
-    // Job 7: the button shows once the last face-down card turns up, and collects to a win.
+    // The auto-collect button shows once the last face-down card turns up, and collects to a win.
     [Fact]
     public void AutoCollectShowsOnceEveryCardIsFaceUpAndPlaysToAWin()
     {
@@ -330,7 +330,7 @@ public class PlayingTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 8: the clock waits for the first move, then 2 points go every 10 s; moves are counted.
+    // The clock waits for the first move, then 2 points go every 10 s; moves are counted.
     [Fact]
     public void ClockStartsAtTheFirstMoveAndCostsTwoPointsEveryTenSeconds()
     {
@@ -352,7 +352,7 @@ public class PlayingTests : BoardTest
         Assert.Equal("$-52", S.ScoreText.text);
     }
 
-    // Job 8: Vegas starts at -52 in dollars and the clock costs nothing.
+    // Vegas starts at -52 in dollars and the clock costs nothing.
     [Fact]
     public void VegasStartsAtMinus52InDollarsWithoutTimePenalty()
     {
@@ -371,7 +371,7 @@ public class PlayingTests : BoardTest
         Assert.Equal("$-52", S.ScoreText.text);
     }
 
-    // Job 9: the winning card: time bonus, celebration, cleared screen, new-record dialog, records.
+    // The winning card: time bonus, celebration, cleared screen, new-record dialog, records.
     [Fact]
     public void WinCelebratesThenShowsTheNewRecordAndUpdatesTheRecords()
     {
@@ -400,7 +400,7 @@ public class PlayingTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 9: a win outside the 7 best scores gets the plain win dialog and leaves the table.
+    // A win outside the 7 best scores gets the plain win dialog and leaves the table.
     [Fact]
     public void WinOutsideTheTopSevenShowsTheWinDialog()
     {
@@ -417,7 +417,7 @@ public class PlayingTests : BoardTest
         Assert.Equal(1, LocalDB.getGameWinCount(false));
     }
 
-    // Job 10: Escape with no dialog open saves and exits; the next start resumes, with undo.
+    // Escape with no dialog open saves and exits; the next start resumes, with undo.
     [Fact]
     public void EscapeSavesAndTheNextStartResumesWithUndo()
     {
@@ -434,7 +434,7 @@ public class PlayingTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 11: Escape closes only the dialog opened last.
+    // Escape closes only the dialog opened last.
     [Fact]
     public void EscapeClosesTheMostRecentlyOpenedDialog()
     {

@@ -23,7 +23,7 @@ public class StartTests : BoardTest
         Assert.Empty(Driver.Errors);
     }
 
-    // Job 1 (and job 10's exit in the settings): a saved game is resumed, not dealt anew.
+    // A saved game (also after the settings' exit) is resumed, not dealt anew.
     [Fact]
     public void ASavedUnfinishedGameIsResumedInsteadOfANewDeal()
     {
@@ -52,7 +52,7 @@ public class StartTests : BoardTest
         Assert.Contains(Driver.Errors, e => e.Contains("IndexOutOfRangeException"));
     }
 
-    // Job 1: on a new day with the daily reminder on, the calendar opens before any deal.
+    // On a new day with the daily reminder on, the calendar opens before any deal.
     [Fact]
     public void NewDayWithTheDailyReminderOnOpensTheCalendarFirst()
     {
