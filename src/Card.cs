@@ -57,7 +57,7 @@ public class Card : MonoBehaviour
 	private CardState curstate;
 	
 	private int delayTime;
-	private Graphic[] gcs;
+	private Graphic[] graphics;
 	
 	private Vector3 prePos = Vector3.zero;
 	private CardAnchor anchor;
@@ -76,7 +76,7 @@ public class Card : MonoBehaviour
 		trans = transform;
 		rectTrans = GetComponent<RectTransform> ();
 		face = trans.GetChild (0);				
-		gcs = trans.GetComponentsInChildren<Graphic>();
+		graphics = trans.GetComponentsInChildren<Graphic>();
 		face.gameObject.SetActive (false);
 		bgImg = GetComponent<Image> ();
 		bgImg.sprite = Game.instance.cardBackSprite;
@@ -334,12 +334,12 @@ public class Card : MonoBehaviour
 		}
 	}
 
-	public void changeFaceImg (Sprite face, Sprite club, Sprite diamond, Sprite spade, Sprite heart, Color black, Color red)
+	public void changeFaceImg (Sprite faceSprite, Sprite club, Sprite diamond, Sprite spade, Sprite heart, Color black, Color red)
 	{
 		// A face-down card keeps its back sprite; the suit sprites and colour still change so a
 		// later flip shows them.
 		if (!hidden) {
-			bgImg.sprite = face;
+			bgImg.sprite = faceSprite;
 		}
         switch (suit)
         {
@@ -434,39 +434,39 @@ public class Card : MonoBehaviour
 	public void FadeOut (bool now)
 	{
 		if (now) {
-            for (int i = 0; i < gcs.Length; i++)
+            for (int i = 0; i < graphics.Length; i++)
             {
-                gcs[i].canvasRenderer.SetAlpha(0);
+                graphics[i].canvasRenderer.SetAlpha(0);
             }
 			return;
 		}
-		for (int i = 0; i < gcs.Length; i++)
+		for (int i = 0; i < graphics.Length; i++)
         {
             // The last argument makes the fade use unscaled time, so it still runs while the game
             // is paused.
-            gcs[i].CrossFadeAlpha(0, 0.6f, true);
+            graphics[i].CrossFadeAlpha(0, 0.6f, true);
         }
 	}
 
     public void SetAlpha(float a)
     {
-        for (int i = 0; i < gcs.Length; i++)
+        for (int i = 0; i < graphics.Length; i++)
         {
-            gcs[i].canvasRenderer.SetAlpha(a);
+            graphics[i].canvasRenderer.SetAlpha(a);
         }
     }
 
 	public void FadeIn (bool now)
 	{
 		if (now) {
-            for (int i = 0; i < gcs.Length; i++)
+            for (int i = 0; i < graphics.Length; i++)
             {
-                gcs[i].canvasRenderer.SetAlpha(1f);
+                graphics[i].canvasRenderer.SetAlpha(1f);
             }
 			return;
 		}
-		for (int i = 0; i < gcs.Length; i++)
-            gcs[i].CrossFadeAlpha(1f, 0.6f, true);
+		for (int i = 0; i < graphics.Length; i++)
+            graphics[i].CrossFadeAlpha(1f, 0.6f, true);
 	}
 
 	public bool IsMoving {

@@ -162,8 +162,8 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
     float gameTime;
     int moveCount;
     int gameScore;
-    int[] rankScore = new int[7];
-    string[] rankTime = new string[7];
+    int[] rankScore = new int[Global.RANK_COUNT];
+    string[] rankTime = new string[Global.RANK_COUNT];
 
     int rankIdx;
 
@@ -173,7 +173,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
 
     MsgDefine.MsgID curMsgId = MsgDefine.MsgID.None;
 
-    bool canhint = true;
+    bool anyCardMoving = true;
     bool win;
     int touchcount = 0;
     MsgDefine.MsgID msgId;
@@ -242,8 +242,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
             AudioPlayer.instance.playMusic(Global.GameMusic.create_role.ToString());
         }, 1);
 
-        bool ret = loadSave();
-        if (ret) {
+        if (loadSave()) {
             // A resumed game waits with the clock stopped until the first grab or tap starts it
             // again.
             timerStarted = false;
@@ -354,7 +353,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
     public void TestAnimationInit() {
         for (int i = 0; i < 4; i++) {
             CardAnchor curCardAnchor = cardAnchors[i + 2];
-            for (int value = 1; value <= 13; value++) {
+            for (int value = Card.ACE; value <= Card.KING; value++) {
                 Card newCard = getCard();
                 newCard.init(value, i);
                 curCardAnchor.addCard(newCard, null, 0);
@@ -399,9 +398,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
                             movingCard.unPack();
                         }
 
-                    bool clientResult = anchor.tapCard();
-
-                    if (clientResult) {
+                    if (anchor.tapCard()) {
                         // Only taps on the deal pile add a note to the prompt, and any other
                         // successful tap clears the notes.
                         if ((anchor.anchorType == CardAnchor.AnchorType.DealFrom)) {
@@ -454,8 +451,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
         }
 
         // Anything still held here found no valid target and is sent back to where it came from.
-        int cardCount = movingCard.getCardCount();
-        if (cardCount > 0) { // 没有落点
+        if (movingCard.getCardCount() > 0) { // 没有落点
             movingCard.release();
             changeState(GameState.None);
         }
@@ -529,7 +525,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
     }
 
     void init() {
-        for (int i = 0; i < 7; i++) {
+        for (int i = 0; i < Global.RANK_COUNT; i++) {
             rankScore[i] = LocalDB.getRankScore(i);
             rankTime[i] = LocalDB.getRankTime(i);
         }
@@ -541,14 +537,14 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
         switch (btnObj.name) {
             case ("Hint"): {
                     AudioPlayer.instance.playSound(Global.GameSound.button.ToString());
-                    canhint = false;
+                    anyCardMoving = false;
                     for (int i = 0; i < 52; i++) {
 
-                        canhint = canhint || cards[i].IsMoving;
+                        anyCardMoving = anyCardMoving || cards[i].IsMoving;
 
                     }
 
-                    if (!canhint) {
+                    if (!anyCardMoving) {
                         restartCheckAutoPromptTimer();
                         smartPrompt.showSmartMovePrompt();
                     }
@@ -878,7 +874,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
         AnchorData[] dataArr = JsonMapper.ToObject<AnchorData[]>(jsonStr);
         int anchorLenth = dataArr.Length;
 
-        if ((ruleType == Rules.RuleType.Solitaire) && (anchorLenth != 13)) {
+        if ((ruleType == Rules.RuleType.Solitaire) && (anchorLenth != Rules.SolitaireRules.ANCHOR_COUNT)) {
             return false;
         }
 
@@ -910,8 +906,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
     }
 
     public Card getCard() {
-        Card card = Instantiate<Card>(Game.instance.cardPrefab);
-        return card;
+        return Instantiate<Card>(Game.instance.cardPrefab);
     }
 
     /// <summary>
@@ -959,23 +954,23 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
         timerStarted = false;
 
         if (mode == GameMode.Daily) {
-            int Day = LocalDB.getInDailyDay();
+            int day = LocalDB.getInDailyDay();
             dailyData = Global.dailydata[LocalDB.getCurDailyData()];
 
             int idx = 0;
             if (dailyData.year == 2017)
                 idx = 153 + new DateTime(dailyData.year, dailyData.month, LocalDB.getInDailyDay()).DayOfYear;
             else
-                idx = new DateTime(dailyData.year, dailyData.month, LocalDB.getInDailyDay()).DayOfYear - 214 + 1;
+                idx = new DateTime(dailyData.year, dailyData.month, LocalDB.getInDailyDay()).DayOfYear - Global.begainDay + 1;
             // A crown is awarded only on the first win of a given day: 2 when that day is today, 1
             // for a past day. Replayed wins skip the count and the first-score submission.
-            if (dailyData.crowns[Day - 1] == 0) {
-                if (new DateTime(dailyData.year, dailyData.month, Day) == DateTime.Today) {
-                    dailyData.crowns[Day - 1] = 2;
+            if (dailyData.crowns[day - 1] == 0) {
+                if (new DateTime(dailyData.year, dailyData.month, day) == DateTime.Today) {
+                    dailyData.crowns[day - 1] = 2;
                     bottomPanel.showRedPoint(false);
                 }
                 else
-                    dailyData.crowns[Day - 1] = 1;
+                    dailyData.crowns[day - 1] = 1;
                 dailyData.count++;
                 // Cup level follows the total daily wins: below 7 gives 0, below 14 gives 1, below
                 // 28 gives 2, and 28 or more gives 3. For example, a count of 14 gives cup 2.
@@ -1009,7 +1004,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
     /// Replays a win animation with an explicit type and variant. Unlike gameComplete, it does not
     /// touch the score, daily data or saves.
     /// </summary>
-    public void Complete(int i,int j) {
+    public void Complete(int animType, int variant) {
         moveHistory.Clear();
         undoStorage.Clear();
 
@@ -1020,7 +1015,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
 
         checkNewRecord();
         Time.timeScale = 1f;
-        CreateAnimation((AnimatorCtrl.Type)i, j);
+        CreateAnimation((AnimatorCtrl.Type)animType, variant);
     }
 
     public void OnCompleteEnd() {
@@ -1031,7 +1026,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
     /// 7 marks "no place" after checkNewRecord.
     /// </summary>
     public bool IsNewRecord() {
-        return rankIdx < 7;
+        return rankIdx < Global.RANK_COUNT;
     }
 
     void CreateAnimation(AnimatorCtrl.Type type) {
@@ -1047,13 +1042,13 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
                 break;
         }
     }
-    void CreateAnimation(AnimatorCtrl.Type type, int j) {
+    void CreateAnimation(AnimatorCtrl.Type type, int variant) {
         switch (type) {
             case AnimatorCtrl.Type.Circle:
-                AnimatorCtrl.Instance.Create(AnimatorCtrl.Type.Circle, animatorAnchor, solitaireCardAnchors, (OnCompleteEnd), (CircleAnimator.Type)j, 52, A._instance.center);
+                AnimatorCtrl.Instance.Create(AnimatorCtrl.Type.Circle, animatorAnchor, solitaireCardAnchors, (OnCompleteEnd), (CircleAnimator.Type)variant, 52, A._instance.center);
                 break;
             case AnimatorCtrl.Type.FourCircle:
-                AnimatorCtrl.Instance.Create(AnimatorCtrl.Type.FourCircle, animatorAnchor, solitaireCardAnchors, (OnCompleteEnd), (FourCircleAnimator.Type)j, 52, A._instance.centers);
+                AnimatorCtrl.Instance.Create(AnimatorCtrl.Type.FourCircle, animatorAnchor, solitaireCardAnchors, (OnCompleteEnd), (FourCircleAnimator.Type)variant, 52, A._instance.centers);
                 break;
             case AnimatorCtrl.Type.ArchimedeanSpiralAnimator:
                 AnimatorCtrl.Instance.Create(AnimatorCtrl.Type.ArchimedeanSpiralAnimator, animatorAnchor, solitaireCardAnchors, (OnCompleteEnd), 52);
@@ -1065,8 +1060,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
         cardAnchors[anchorIdx].resetAllCardsSibling();
     }
     public void resetAnchorSibling(CardAnchor anchor) {
-        int anchorIdx = getAnchorIdx(anchor);
-        cardAnchors[anchorIdx].resetAllCardsSibling();
+        cardAnchors[getAnchorIdx(anchor)].resetAllCardsSibling();
     }
 
 
@@ -1106,7 +1100,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
         if (timerStarted) {
             gameTime += Time.deltaTime;
             // The label is refreshed only when CanUpdateTime allows it, not on every frame.
-            if (XUtils.Tools.CanUpdateTime((int)(gameTime * 1000))) {
+            if (Tools.CanUpdateTime((int)(gameTime * 1000))) {
                 timerText.text = Tools.convertToMinuteTime();
             }
         }
@@ -1188,8 +1182,8 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
     /// game loses 12. It stops re-arming in Vegas mode or once the timer is stopped.
     /// </summary>
     IEnumerator reduceScore() {
-        yield return new WaitForSeconds(10);
-        reduceScore(2);
+        yield return new WaitForSeconds(Global.REDUCE_SCORE_INTERVAL);
+        reduceScore(Global.REDUCE_SCORE);
         startReduceScoreTimer();
     }
 
@@ -1198,7 +1192,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
     /// seconds until stopped.
     /// </summary>
     IEnumerator checkAutoPrompt() {
-        yield return new WaitForSeconds(20);
+        yield return new WaitForSeconds(Global.AUTO_PROMPT_INTERVAL);
         if (curState == GameState.None) {
             smartPrompt.showAutoPrompt();
         }
@@ -1285,16 +1279,15 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
                     if (dailyData.year == 2017)
                         idx = 153 + new DateTime(dailyData.year, dailyData.month, LocalDB.getInDailyDay()).DayOfYear;
                     else
-                        idx = new DateTime(dailyData.year, dailyData.month, LocalDB.getInDailyDay()).DayOfYear - 214 + 1;
+                        idx = new DateTime(dailyData.year, dailyData.month, LocalDB.getInDailyDay()).DayOfYear - Global.begainDay + 1;
                     // Ranking data already loaded for this day is reused without a network
                     // request.
                     if (idx == NetManager.index)
                         victoryLoaded = true;
                     else {
-                        Action<bool> action_ = new Action<bool>((bool done) => {
+                        NetManager.LoadRankingData(idx, 0, (bool done) => {
                             victoryLoaded = done;
                         });
-                        NetManager.LoadRankingData(idx, 0, action_);
                     }
                 }
                 break;
@@ -1318,12 +1311,11 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
                     if (dailyData.year == 2017)
                         idx = 153 + new DateTime(dailyData.year, dailyData.month, LocalDB.getInDailyDay()).DayOfYear;
                     else
-                        idx = new DateTime(dailyData.year, dailyData.month, LocalDB.getInDailyDay()).DayOfYear - 214 + 1;
+                        idx = new DateTime(dailyData.year, dailyData.month, LocalDB.getInDailyDay()).DayOfYear - Global.begainDay + 1;
                     RankListDlg.index = idx;
                     if (idx == NetManager.index) dailyDlg.HideLoading(true);
                     else {
-                        Action<bool> action_=new Action<bool>((bool done) => {dailyDlg.HideLoading(done);});
-                        NetManager.LoadRankingData(idx, 1, action_);
+                        NetManager.LoadRankingData(idx, 1, (bool done) => {dailyDlg.HideLoading(done);});
                     }
                 }
                 break;
@@ -1411,8 +1403,8 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
     /// place. Ties go below the existing entry.
     /// </summary>
     void checkNewRecord() {
-        rankIdx = 7;
-        for (int i = 0; i < 7; i++) {
+        rankIdx = Global.RANK_COUNT;
+        for (int i = 0; i < Global.RANK_COUNT; i++) {
             if (gameScore > rankScore[i]) {
                 rankIdx = i;
                 break;
@@ -1421,15 +1413,15 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
 
         // Entries shift down one slot and the seventh drops off. For example, with scores
         // 500,400,300 and a new 450, rankIdx is 1 and 400 moves to slot 2.
-        if (rankIdx < 7) {
-            for (int i = 6; i > rankIdx; i--) {
+        if (rankIdx < Global.RANK_COUNT) {
+            for (int i = Global.RANK_COUNT - 1; i > rankIdx; i--) {
                 rankScore[i] = rankScore[i - 1];
                 rankTime[i] = rankTime[i - 1];
             }
             rankScore[rankIdx] = gameScore;
             rankTime[rankIdx] = DateTime.Now.ToString();
 
-            for (int i = 0; i < 7; i++) {
+            for (int i = 0; i < Global.RANK_COUNT; i++) {
                 LocalDB.updateRankScore(rankScore[i], i);
                 LocalDB.updateRankTime(rankTime[i], i);
             }

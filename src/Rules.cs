@@ -72,10 +72,10 @@ public abstract class Rules
     /// <summary>
     /// 按规则类型创建规则实例并初始化。
     /// </summary>
-    public static Rules createRules(RuleType retType, Game.AnchorData[] savedData, Game.GameMode mode, string id = "")
+    public static Rules createRules(RuleType type, Game.AnchorData[] savedData, Game.GameMode mode, string id = "")
     {
         Rules rules = null;
-        switch (retType)
+        switch (type)
         {
             case RuleType.Solitaire:
                 rules = new SolitaireRules();
@@ -84,7 +84,7 @@ public abstract class Rules
 
         if (rules != null)
         {
-            rules.setRuleType(retType);
+            rules.setRuleType(type);
             rules.setCardAnchors(Game.instance.solitaireCardAnchors);
             rules.setMovingCard(Game.instance.movingCard);
 
@@ -104,10 +104,10 @@ public abstract class Rules
     /// <summary>
     /// 设置规则类型。
     /// </summary>
-    /// <param name="retType">Ret type.</param>
-    public void setRuleType(RuleType retType)
+    /// <param name="type">The rule type.</param>
+    public void setRuleType(RuleType type)
     {
-        ruleType = retType;
+        ruleType = type;
     }
 
     /// <summary>
@@ -497,9 +497,7 @@ public abstract class Rules
                     deck = new Deck(1);
                 }
 
-                int i = 0;
-                int j = 0;
-                delayDealAllCards(i, j);
+                delayDealAllCards(0, 0);
             }
 
             // The auto-collect prompt is refreshed after a short delay so the deal has begun
@@ -557,9 +555,7 @@ public abstract class Rules
             deck = new Deck(FileManager.GetDailyData(RuleType.Solitaire, id));
             deck.reset();
 
-            int i = 0;
-            int j = 0;
-            delayDealAllCards(i, j);
+            delayDealAllCards(0, 0);
             Game.cardTweenMove = true;
         }
 
@@ -597,9 +593,7 @@ public abstract class Rules
             resetDealLeft();
 
             deck.reset();
-            int i = 0;
-            int j = 0;
-            delayDealAllCards(i, j);
+            delayDealAllCards(0, 0);
             DelayInvoke.delayDo(() =>
             {
                 Game.instance.updateAutoCollectDlg();
@@ -753,8 +747,7 @@ public abstract class Rules
 
                     if (cardCount == 1)
                     {
-                        Card c0 = dealFrom.popCard();
-                        dealTo.addCard(c0);
+                        dealTo.addCard(dealFrom.popCard());
                     }
                     else if (cardCount > 1)
                     {
@@ -998,7 +991,7 @@ public abstract class Rules
 
             #endregion
 
-			bool combineToDealTo = false;
+			bool turnWasteBack = false;
             if (findCard)   //有可以打出去的牌
             {
 				if (fromAnchor != null)
@@ -1017,7 +1010,7 @@ public abstract class Rules
                 }
                 else if ((count = (fromAnchor = cardAnchors[1]).getCardCount()) > 0) //翻回牌
                 {
-                    combineToDealTo = true;
+                    turnWasteBack = true;
                     fromAnchor = cardAnchors[1];        //翻牌回对象是翻牌区
                     aimAnchor = cardAnchors[0];         //翻牌后目标是翻牌底
                 }
@@ -1034,7 +1027,7 @@ public abstract class Rules
                 }
                 fromAnchor.unhideTopCard();
             }
-            else if(combineToDealTo)//翻牌回
+            else if(turnWasteBack)//翻牌回
             {
                 while(fromAnchor.getCardCount() > 0)
                 {
@@ -1094,8 +1087,8 @@ public abstract class Rules
 
             bool popCard = false;
 
-            CardAnchor ai = null;
-            CardAnchor mi = null;
+            CardAnchor foundation = null;
+            CardAnchor column = null;
 
             Card c = null;
 
@@ -1108,19 +1101,19 @@ public abstract class Rules
             // Column tops are tried against each foundation, and at most one card moves per step.
             for (i = 0; i < 4; ++i) 		// Aces
             {
-                ai = (cardAnchors[2+i]);
+                foundation = cardAnchors[2+i];
 
                 for (j = 0; j < 7; ++j) 	// First row
                 {
-                    mi = (cardAnchors[6+j]);
-                    c = mi.getTopCard();
+                    column = cardAnchors[6+j];
+                    c = column.getTopCard();
 
-                    if (c != null && ai.canBuildCard(c))
+                    if (c != null && foundation.canBuildCard(c))
                     {
-                        ai.addCard(mi.popCard());
+                        foundation.addCard(column.popCard());
                         popCard = true;
                         Game.instance.updateMoveCount(1);
-                        Game.instance.updateScore(ai.getAddCardScore() + mi.getPopCardScore());
+                        Game.instance.updateScore(foundation.getAddCardScore() + column.getPopCardScore());
                         break;
                     }
                 }
@@ -1136,13 +1129,13 @@ public abstract class Rules
                 {
                     for (i = 0; i < 4; ++i)
                     {
-                        ai = (cardAnchors[2+i]);
-                        if (ai.canBuildCard(c))
+                        foundation = cardAnchors[2+i];
+                        if (foundation.canBuildCard(c))
                         {
-                            ai.addCard(cardAnchors[1].popCard());
+                            foundation.addCard(cardAnchors[1].popCard());
                             Game.instance.updateMoveCount(1);
                             popCard = true;
-                            Game.instance.updateScore(ai.getAddCardScore() + cardAnchors[1].getPopCardScore());
+                            Game.instance.updateScore(foundation.getAddCardScore() + cardAnchors[1].getPopCardScore());
 
                             break;
                         }
@@ -1175,13 +1168,13 @@ public abstract class Rules
                             {
                                 for (j = 0; j < 4; ++j)
                                 {
-                                    ai = (cardAnchors[2+j]);
-                                    if (ai.canBuildCard(c))
+                                    foundation = cardAnchors[2+j];
+                                    if (foundation.canBuildCard(c))
                                     {
-                                        ai.addCard(cardAnchors[1].popCard());
+                                        foundation.addCard(cardAnchors[1].popCard());
                                         Game.instance.updateMoveCount(1);
                                         popCard = true;
-                                        Game.instance.updateScore(ai.getAddCardScore() + cardAnchors[1].getPopCardScore());
+                                        Game.instance.updateScore(foundation.getAddCardScore() + cardAnchors[1].getPopCardScore());
                                         break;
                                     }
                                 }
