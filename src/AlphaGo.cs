@@ -289,7 +289,7 @@ public class AlphaGo
         // from there, and every third card after turning the waste back.
         if (draw3)
         {
-            Array.Clear(reach, 0, 25);
+            Array.Clear(reach, 0, reach.Length);
             reach[waste] = true;
             for (int p = waste; p < talonLen; )
             {

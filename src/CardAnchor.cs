@@ -255,7 +255,7 @@ public class CardAnchor : MonoBehaviour
         if (cardList == null || cardCount <= 0) return false;
         startId = -1; moveId = -1;
         // Value -1 with suit 8 matches any card, so any pile that is not empty returns true.
-        if (data.value == -1 && data.suit == 8) return true;
+        if (data.value == -1 && data.suit == Card.ANY) return true;
         startId = getCanMovableMinIdx();
         for (int i = startId; i < cardCount; i++)
         {
@@ -292,26 +292,26 @@ public class CardAnchor : MonoBehaviour
 
         switch (data.suit)//checkSuit
         {
-            case 8:
+            case Card.ANY:
                 result = true;
                 break;
-            case 0:
-            case 1:
-            case 2:
-            case 3:
+            case Card.HEARTS:
+            case Card.SPADES:
+            case Card.DIAMONDS:
+            case Card.CLUBS:
                 result = data.suit == card.getSuit();
                 break;
-            case 4:
-            case 5:
-            case 6:
-            case 7:
+            case Card.EXCEPTCLUBS:
+            case Card.EXCEPTDIAMONDS:
+            case Card.EXCEPTSPADES:
+            case Card.EXCEPTHEARTS:
                 // For example, code 5 rejects suit 2 and accepts every other suit.
                 result = 8 - data.suit - 1 != card.getSuit();
                 break;
-            case 9:
+            case Card.RED:
                 result = card.getSuit() % 2 == 0;
                 break;
-            case 10:
+            case Card.BLACK:
                 result = card.getSuit() % 2 != 0;
                 break;
         }
@@ -497,13 +497,13 @@ public class CardAnchor : MonoBehaviour
             switch (startSeq)
             {
                 case StartSeq.Ace:
-                    data = new Deck.CardData(1, 8);
+                    data = new Deck.CardData(Card.ACE, Card.ANY);
                     break;
                 case StartSeq.King:
-                    data = new Deck.CardData(13, 8);
+                    data = new Deck.CardData(Card.KING, Card.ANY);
                     break;
                 case StartSeq.Any:
-                    data = new Deck.CardData(-1, 8);
+                    data = new Deck.CardData(-1, Card.ANY);
                     break;
             }
             return data;
@@ -511,23 +511,23 @@ public class CardAnchor : MonoBehaviour
         switch (moveSeq)
         {
             case SeqType.Any:
-                data = new Deck.CardData(-1, 8);
+                data = new Deck.CardData(-1, Card.ANY);
                 break;
             case SeqType.Asc:
-                data = new Deck.CardData(card.getValue() + 1, 8);
+                data = new Deck.CardData(card.getValue() + 1, Card.ANY);
                 break;
             case SeqType.Dsc:
-                data = new Deck.CardData(card.getValue() - 1, 8);
+                data = new Deck.CardData(card.getValue() - 1, Card.ANY);
                 break;
             case SeqType.Seq:
-                data = new Deck.CardData(card.getValue(), 8);
+                data = new Deck.CardData(card.getValue(), Card.ANY);
                 break;
         }
 
         switch (moveSuit)
         {
             case SuitType.Any:
-                data.suit = 8;
+                data.suit = Card.ANY;
                 break;
             case SuitType.Diff:
                 data.suit = 8 - card.getSuit() - 1;
@@ -715,8 +715,8 @@ public class CardAnchor : MonoBehaviour
 
         if (topCard == null)
         {
-            if (startSeq == StartSeq.King) return card.getValue() == 13;
-            else if (startSeq == StartSeq.Ace) return card.getValue() == 1;
+            if (startSeq == StartSeq.King) return card.getValue() == Card.KING;
+            else if (startSeq == StartSeq.Ace) return card.getValue() == Card.ACE;
             return true;
         }
         int targetValue = card.getValue();

@@ -98,7 +98,7 @@ public class DealFromAnchor : CardAnchor
     public override bool isExistShow(Deck.CardData data)
     {
         if (cardList == null || cardCount <= 0) return false;
-        if (data.value == -1 && data.suit == 8) return true;
+        if (data.value == -1 && data.suit == Card.ANY) return true;
         // The stock is drawn from its last card: in three-card deal every third card counted from
         // the top, plus the bottom card, is one that could come up.
         int space = LocalDB.solitaireDeal3 ? 3 : 1;

@@ -113,7 +113,7 @@ public class DealToAnchor : CardAnchor
     public override bool isExistShow(Deck.CardData data)
     {
         if (cardList == null || cardCount <= 0) return false;
-        if (data.value == -1 && data.suit == 8) return true;
+        if (data.value == -1 && data.suit == Card.ANY) return true;
         int space = LocalDB.solitaireDeal3 ? 3 : 1;
         // Scans from the top down in steps of the deal size, and also checks the bottom card.
         for (int i = cardCount - 1; i > 0; i -= space)

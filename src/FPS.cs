@@ -8,7 +8,7 @@ public class FPS : MonoBehaviour
     /// <summary>
     /// Bytes per megabyte, 1024 * 1024.
     /// </summary>
-    const int f = 1048576;  //1024 * 1024
+    const int BYTES_PER_MB = 1048576;  //1024 * 1024
 
     public float updateInterval = 0.5f;
 
@@ -48,7 +48,7 @@ public class FPS : MonoBehaviour
             float fps = accum / frames;
             string format = System.String.Format("{0:F2}", fps);
 
-            format += " / " + Profiler.usedHeapSize / 1048576 + "MB";
+            format += " / " + Profiler.usedHeapSize / BYTES_PER_MB + "MB";
             s = format;
             timeleft = updateInterval;
             accum = 0.0f;

@@ -253,7 +253,7 @@ public class SmartMovePrompt : MonoBehaviour
         CardAnchor waste = rules.getDealToAnchor();
         bool wasteComesBack = rules.getDealsLeft() != 0;
         CardAnchor[] anchors = rules.cardAnchors;
-        for (int i = 2; i < anchors.Length && i < 13; i++)
+        for (int i = 2; i < anchors.Length && i < Rules.SolitaireRules.ANCHOR_COUNT; i++)
         {
             Deck.CardData data = anchors[i].theNextCardData(anchors[i].getTopCard());
             if (data == null) continue;
