@@ -58,13 +58,13 @@ public class ArchimedeanSpiralAnimator : BaseAnimator
         }
     }
 
-    private Vector3 ArchimedeanSpiral(float time, float arg1)
+    private Vector3 ArchimedeanSpiral(float turns, float baseRadius)
     {
         Vector3 vec3 = Vector3.zero;
-        // Radius grows with the turn count: arg1 50 at t=2 gives 150.
-        float x = arg1 * (1 + time);
-        vec3.x = x * Mathf.Cos(time * 2 * PI);
-        vec3.y = x * Mathf.Sin(time * 2 * PI);
+        // Radius grows with the turn count: baseRadius 50 at 2 turns gives 150.
+        float r = baseRadius * (1 + turns);
+        vec3.x = r * Mathf.Cos(turns * 2 * PI);
+        vec3.y = r * Mathf.Sin(turns * 2 * PI);
         return vec3;
     }
 

@@ -20,7 +20,7 @@ public class BaseUI : MonoBehaviour
     /// Both lists are filled once, on the first show, from this object and its children, stopping
     /// at nested BaseUI objects.
     /// </summary>
-    protected List<ButtonAnimation> AnimatorControlerList;
+    protected List<ButtonAnimation> ButtonAnimationList;
     protected List<Image> RaycastTargetList;
 
     private Action hideEvent = null;
@@ -41,11 +41,11 @@ public class BaseUI : MonoBehaviour
             trans = this.transform;
         }
 
-        if (AnimatorControlerList == null)
+        if (ButtonAnimationList == null)
         {
-            AnimatorControlerList = new List<ButtonAnimation>();
+            ButtonAnimationList = new List<ButtonAnimation>();
             RaycastTargetList = new List<Image>();
-            AddAnimatorControlerAndRaycastTargetList(trans);
+            AddButtonAnimationAndRaycastTargetList(trans);
         }
 
         if (showAfterAnimation != null)
@@ -87,13 +87,13 @@ public class BaseUI : MonoBehaviour
         // Reset before starting, so callbacks left over from an earlier show are not counted
         // toward this one.
         count = 0;
-        if (AnimatorControlerList != null && AnimatorControlerList.Count > 0)
+        if (ButtonAnimationList != null && ButtonAnimationList.Count > 0)
         {
-            for (int i = 0; i < AnimatorControlerList.Count; i++)
+            for (int i = 0; i < ButtonAnimationList.Count; i++)
             {
                 // Each ButtonAnimation is handed this object and the method name "AnimationEnd" as
                 // its finish callback.
-                AnimatorControlerList[i].OnEnter(this.gameObject, "AnimationEnd");
+                ButtonAnimationList[i].OnEnter(this.gameObject, "AnimationEnd");
             }
         }
         else
@@ -115,7 +115,7 @@ public class BaseUI : MonoBehaviour
     public void AnimationEnd()
     {
         count++;
-        if (count >= AnimatorControlerList.Count)
+        if (count >= ButtonAnimationList.Count)
         {
             count = 0;
             ShowAnimationEnd();
@@ -131,20 +131,18 @@ public class BaseUI : MonoBehaviour
         }
     }
 
-    protected void AddAnimatorControlerAndRaycastTargetList(Transform parent)
+    protected void AddButtonAnimationAndRaycastTargetList(Transform parent)
     {
-        // The component is compared with false, which works through Unity's implicit bool
-        // conversion on objects.
-        if (parent.GetComponent<ButtonAnimation>() != false)
+        if (parent.GetComponent<ButtonAnimation>() != null)
         {
-            AnimatorControlerList.Add(parent.GetComponent<ButtonAnimation>());
+            ButtonAnimationList.Add(parent.GetComponent<ButtonAnimation>());
         }
 
-        if (parent.GetComponent<Image>() != false)
+        if (parent.GetComponent<Image>() != null)
         {
             // Only images that are raycast targets at scan time are recorded, so images meant to
             // ignore touches are never switched on later.
-            if (parent.GetComponent<Image>().raycastTarget == true)
+            if (parent.GetComponent<Image>().raycastTarget)
                 RaycastTargetList.Add(parent.GetComponent<Image>());
         }
 
@@ -153,7 +151,7 @@ public class BaseUI : MonoBehaviour
             // Nested panels are skipped because they collect and manage their own animations and
             // targets.
             if (parent.GetChild(i).GetComponent<BaseUI>() != null) { continue; }
-            AddAnimatorControlerAndRaycastTargetList(parent.GetChild(i));
+            AddButtonAnimationAndRaycastTargetList(parent.GetChild(i));
         }
     }
     public virtual void disableRaycastTarget()
@@ -191,11 +189,11 @@ public class BaseUI : MonoBehaviour
             showAfterAnimation.OnExit(immediate);
         }
 
-        if (AnimatorControlerList != null)
+        if (ButtonAnimationList != null)
         {
-            for (int i = 0; i < AnimatorControlerList.Count; i++)
+            for (int i = 0; i < ButtonAnimationList.Count; i++)
             {
-                AnimatorControlerList[i].OnExit();
+                ButtonAnimationList[i].OnExit();
             }
         }
 

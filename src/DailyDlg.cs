@@ -35,7 +35,7 @@ public class DailyDlg : BasePopupUI
 	private DailyOfMonthData curdata;
 	private int curday = 1;
 	private int index;
-	private int maxday;
+	private int nearestDay;
 
 	void Awake ()
 	{
@@ -84,7 +84,7 @@ public class DailyDlg : BasePopupUI
         // below is taken, so the last entry is always the current month.
         if (!LocalDB.hasDailyMonth() || tomonth != LocalDB.getDailyMonth() || toyear != Global.dailydata[Global.dailydata.Count - 1].year)
         {
-            clear();
+            startNewMonth();
         }
 
 		index = Global.dailydata.Count - 1;
@@ -98,42 +98,41 @@ public class DailyDlg : BasePopupUI
 	{
 		monthTxt.key = ((Month)data.month).ToString();
 		monthTxt.OnLocalize();
-        int curmonthcount = data.count;
 
 		rewardImg.sprite = Global.instance.crowns [data.cup];
-        curmonth.text = ": "+ curmonthcount;
+        curmonth.text = ": "+ data.count;
         total.text = ": " + LocalDB.getDailyTotalCount();
 
-		int currenday;
+		int openDays;
 
 		if (data.year != toyear || data.month != tomonth) {
 			// This is the month offset from today. For example, data 2023-11 viewed in 2024-02
 			// gives 11 + (-1)*12 - 2 = -3 months.
 			firstDate = DateTime.Today.AddMonths(data.month+(data.year-toyear)*12-tomonth);
 			firstDate = firstDate.AddDays(-firstDate.Day+1);
-			currenday = DateTime.DaysInMonth (firstDate.Year, firstDate.Month) ;
+			openDays = DateTime.DaysInMonth (firstDate.Year, firstDate.Month) ;
 
 		} else {
 			firstDate = DateTime.Today.AddDays(-DateTime.Today.Day+1);
-			currenday = today;
+			openDays = today;
 		}
 
 		// Sunday is 0, so grid cell i shows day i - firstdayOfWeek + 1.
 		firstdayOfWeek = (int)firstDate.DayOfWeek;
 
-		maxday = 1;
+		nearestDay = 1;
 		for (int i = 0; i < items.Length; i++) {
 			if (firstdayOfWeek <= i && i - firstdayOfWeek < DateTime.DaysInMonth (firstDate.Year, firstDate.Month)) {
 				items [i].Reset(firstDate.AddDays(i - firstdayOfWeek).ToLongDateString(),data,i-firstdayOfWeek+1,OnItemClickCallback);
 				
 				// Past months open every day. The current month opens days up to today only.
-				if (i - firstdayOfWeek < currenday) {
+				if (i - firstdayOfWeek < openDays) {
 					items [i].SetState (DailyItem.State.On);
 
 					if (data.crowns [i - firstdayOfWeek] == 0) {
 						// Days are visited in ascending order, so this ends on the latest unsolved
 						// open day. It stays 1 if every day is solved.
-						maxday = i - firstdayOfWeek + 1;
+						nearestDay = i - firstdayOfWeek + 1;
 					} else {
 						items [i].SetState (DailyItem.State.Solved);
 					}
@@ -150,16 +149,16 @@ public class DailyDlg : BasePopupUI
 		curItem = -1;
 
 		if (clickNow) {
-			items [maxday + firstdayOfWeek - 1].OnOnClick ();
+			items [nearestDay + firstdayOfWeek - 1].OnOnClick ();
 		}
 	}
 		
 	public void ClickNearestDay()
 	{
-		items [maxday+firstdayOfWeek - 1].OnOnClick();
+		items [nearestDay+firstdayOfWeek - 1].OnOnClick();
 	}
 
-	void clear()
+	void startNewMonth()
 	{
 		initNewDailyOfMonth ();
 		LocalDB.updateDailyMonth (tomonth);
@@ -275,9 +274,9 @@ public class DailyDlg : BasePopupUI
 		loading.SetActive (true);
 	}
 
-	public void HideLoading(bool value)
+	public void HideLoading(bool loaded)
 	{
-		if (!value)
+		if (!loaded)
 			return;
 
 		// Rankings open only if loading is still visible. After LoadingClose, a late result is
@@ -389,7 +388,7 @@ public class DailyOptionDlg : BasePopupUI
 
 public class DailyQuitDlg : BaseUI
 {
-	private bool timescale;
+	private bool pausesGame;
 
 	void Awake ()
 	{
@@ -402,20 +401,20 @@ public class DailyQuitDlg : BaseUI
 
 		// Body must be a boxed bool. False leaves timeScale untouched, which is how the option
 		// dialog opens it while it already holds the pause.
-		timescale = (bool)body;
+		pausesGame = (bool)body;
 	}
 
 	public override void ShowAnimationEnd ()
 	{
 		base.ShowAnimationEnd ();
-		if(timescale)
+		if(pausesGame)
 			Time.timeScale = 0;
 	}
 
 	public override void HideAnimationEnd (bool immediate)
 	{
 		base.HideAnimationEnd (immediate);
-		if(timescale)
+		if(pausesGame)
 			Time.timeScale = 1;
 	}
 

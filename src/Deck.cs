@@ -121,7 +121,7 @@ public class Deck  {
 	}
 	
 	public void saveDailyData(string id){
-      FileManager.CreateFile(Application.dataPath + "/StreamingAssets", "Solitaire", (Rules.RuleType.Solitaire).ToString()+((id).ToString()+"True"), LitJson.JsonMapper.ToJson(cardDataList));
+      FileManager.CreateFile(Application.dataPath + "/StreamingAssets", "Solitaire", Rules.RuleType.Solitaire.ToString()+id.ToString()+"True", LitJson.JsonMapper.ToJson(cardDataList));
 	}
 	
 	public CardData[] getCardData(){

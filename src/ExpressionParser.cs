@@ -48,26 +48,26 @@ public abstract class ExpressionParser
     {
         // Rebuilt from scratch after every rewrite, because each substitution shifts the positions
         // of all later characters.
-        char[] _idxArr = _exp.ToCharArray();
+        char[] _chars = _exp.ToCharArray();
 
         m_operatorList.Clear();
 
-        for (int i = 0; i < _idxArr.Length; i++)
+        for (int i = 0; i < _chars.Length; i++)
         {
             //the first char is -
-            if (i == 0 && _idxArr[i].Equals('-'))
+            if (i == 0 && _chars[i].Equals('-'))
             {
                 continue;
             }
             //the char is at following "("
-            if(i > 0 && _idxArr[i].Equals('-') && _idxArr[i-1].Equals('('))
+            if(i > 0 && _chars[i].Equals('-') && _chars[i-1].Equals('('))
             {
                 continue;
             }
 
-            if (IsOPeratorChar(_idxArr[i]))
+            if (IsOPeratorChar(_chars[i]))
             {
-                OPeratorPair _opePair = new OPeratorPair(_idxArr[i], i);
+                OPeratorPair _opePair = new OPeratorPair(_chars[i], i);
                 m_operatorList.Add(_opePair);
             }
         }
@@ -231,24 +231,24 @@ public abstract class ExpressionParser
 
             float _caledNum = ParseSpecStr(_caledRoundBody);
 
-            float _expres = 0;
+            float _result = 0;
 
             if (_resChars[_curIdx].Equals('^'))
             {
                 // '^' squares the operand (3^ becomes 9), '~' takes its square root and '%'
                 // divides it by 100.
-                _expres = _caledNum * _caledNum;
+                _result = _caledNum * _caledNum;
             }
             else if (_resChars[_curIdx].Equals('~'))
             {
-                _expres = Mathf.Sqrt(_caledNum);
+                _result = Mathf.Sqrt(_caledNum);
             }
             else if (_resChars[_curIdx].Equals('%'))
             {
-                _expres = _caledNum / 100;
+                _result = _caledNum / 100;
             }
 
-            _caledRoundBody = ToPlainString(_expres);
+            _caledRoundBody = ToPlainString(_result);
 
             int _backIdx = 0;
             // backIdx stays 0 when the operator is the last char, which ConcactStr reads as "no
@@ -327,26 +327,26 @@ public abstract class ExpressionParser
 
                 float _rightNum = ParseSpecStr(_cuttingBack);
 
-                float _expres = 0;
+                float _result = 0;
 
                 if (_resChars[_curIdx].Equals('*'))
                 {
-                    _expres = _leftNum * _rightNum;
+                    _result = _leftNum * _rightNum;
                 }
                 else if (_resChars[_curIdx].Equals('/'))
                 {
-                    _expres = _leftNum / _rightNum;
+                    _result = _leftNum / _rightNum;
                 }
                 else if (_resChars[_curIdx].Equals('+'))
                 {
-                    _expres = _leftNum + _rightNum;
+                    _result = _leftNum + _rightNum;
                 }
                 else if (_resChars[_curIdx].Equals('-'))
                 {
-                    _expres = _leftNum - _rightNum;
+                    _result = _leftNum - _rightNum;
                 }
 
-                string _ret = ToPlainString(_expres);
+                string _ret = ToPlainString(_result);
 
                 // Keeps the text up to and including the left operator, inserts the result, and
                 // resumes at the right operator.

@@ -49,7 +49,6 @@ public class FileManager {
 	public static Deck.CardData[] GetDailyData(Rules.RuleType type , string id)
 	{
 		string info = LoadFile(Application.persistentDataPath , "Daily" , type.ToString() + id + "True");
-		Deck.CardData[] data = LitJson.JsonMapper.ToObject<Deck.CardData[]>(info);
-		return data;
+		return LitJson.JsonMapper.ToObject<Deck.CardData[]>(info);
 	}
 }

@@ -38,8 +38,8 @@ public class GetVertexsOfColider : MonoBehaviour {
     void OnDrawGizmos()
     {
         Gizmos.color = Color.red;
-        // Edges 0 to 3 form one four-cycle and 4 to 7 the other; lines 222 to 225 join index i to
-        // i+4.
+        // Edges 0 to 3 form one four-cycle and 4 to 7 the other; the last four lines join index i
+        // to i+4.
         Gizmos.DrawLine(vertexs[0], vertexs[1]);
         Gizmos.DrawLine(vertexs[1], vertexs[2]);
         Gizmos.DrawLine(vertexs[2], vertexs[3]);

@@ -176,8 +176,7 @@ public sealed class LocalDB
         solitaireRuleVegas = Global.intToBool(PlayerPrefs.GetInt(SOLITAIRE_RULE_VEGAS, 0));
         // Stored value is the int cast of the RuleType from updateLastGameType; any value other
         // than 0, 1 or 2 leaves lastGameType unchanged.
-        var type = PlayerPrefs.GetInt(LAST_TYPE, 0);
-        switch (type)
+        switch (PlayerPrefs.GetInt(LAST_TYPE, 0))
         {
             case 0:
                 lastGameType = Rules.RuleType.Solitaire;
@@ -290,9 +289,9 @@ public sealed class LocalDB
     /// <summary>
     /// 更新游戏模式
     /// </summary>
-    public static void updateRuleGameMode(int i)
+    public static void updateRuleGameMode(int mode)
     {
-        PlayerPrefs.SetInt(RULE_GAMEMODE, i);
+        PlayerPrefs.SetInt(RULE_GAMEMODE, mode);
     }
 
     /// <summary>
@@ -681,9 +680,9 @@ public sealed class LocalDB
     #endregion
 
     #region 无解通知提醒
-    public static void updateNoValidNotice(int i)
+    public static void updateNoValidNotice(int value)
     {
-        PlayerPrefs.SetInt(NOVALIDNOTICE, i);
+        PlayerPrefs.SetInt(NOVALIDNOTICE, value);
     }
     public static int getNoValidNotice()
     {

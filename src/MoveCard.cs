@@ -10,10 +10,6 @@ public class MoveCard : MonoBehaviour
 	/// Fixed at thirteen slots, so adding a fourteenth card throws IndexOutOfRangeException.
 	/// </summary>
 	private Card[]cardList = new Card[MAX_CARDS];
-	/// <summary>
-	/// Static initializers run in textual order, so cardList reads MAX_CARDS before it is set and
-	/// gets length zero.
-	/// </summary>
 	private static int MAX_CARDS = 13;
     private Card[] cardStack;
     public RectTransform grabEffect;

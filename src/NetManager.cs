@@ -20,7 +20,7 @@ public class NetManager
 	/// Counts load responses in the current batch. LoadRankingData resets it, and onResult gets
 	/// true only when it reaches num.
 	/// </summary>
-	static int i;
+	static int responseCount;
 	static int j;
 
 	public static string[,] bestTimeRankInfo = null;
@@ -63,8 +63,7 @@ public class NetManager
 			}
 			else
 			{
-				List<JsonData> PlayerInfo = JsonMapper.ToObject<List<JsonData>>(json);
-				JsonData info = PlayerInfo [0];
+				JsonData info = JsonMapper.ToObject<List<JsonData>>(json) [0];
 				if (string.IsNullOrEmpty((string)info ["n"]))
 				{
 					callback.Invoke("");
@@ -177,7 +176,7 @@ public class NetManager
 		}
 		// Stops coroutines on the HTTP helper before the response counter restarts at zero.
 		IvyHttpHelper.Instance.StopAllCoroutines();
-		i = 0;
+		responseCount = 0;
 		if (type == 0)
 		{
 			highScoreHasDone = false;
@@ -230,7 +229,7 @@ public class NetManager
 		}
 		if (!bestTimeHasDone)
 		{
-			SetFewestTimeRankInfo(null);
+			SetBestTimeRankInfo(null);
 		}
 	}
 	
@@ -241,11 +240,11 @@ public class NetManager
 		highScoreHasDone = false;
 		IvyCloud.Instance.RequestCloudLeaderBoardsData(Global.RANK_DATA_HIGHSCORE_NAME + index, begain, end, false, delegate(string json) {
 			SetHighScoreRankInfo(json);
-			i++;
+			responseCount++;
 			// onResult runs for every response. Only the last one records the level, then passes
 			// true.
-			if (i == num) ResetIndex(index);
-			onResult(i == num);
+			if (responseCount == num) ResetIndex(index);
+			onResult(responseCount == num);
 		});
 	}
 
@@ -254,9 +253,9 @@ public class NetManager
 		firstGameHasDone = false;
 		IvyCloud.Instance.RequestCloudLeaderBoardsData(Global.RANK_DATA_FIRSTGAME_NAME + index, begain, end, false, delegate(string json) {
 			SetFirstGameRankInfo(json);
-			i++;
-			if (i == num) ResetIndex(index);
-			onResult(i == num);
+			responseCount++;
+			if (responseCount == num) ResetIndex(index);
+			onResult(responseCount == num);
 		});
 	}
 
@@ -266,9 +265,9 @@ public class NetManager
 		fewestMovesHasDone = false;
 		IvyCloud.Instance.RequestCloudLeaderBoardsData(Global.RANK_DATA_FEWESTMOVES_NAME + index, begain, end, true, delegate(string json) {
 			SetFewestMovesRankInfo(json);
-			i++;
-			if (i == num) ResetIndex(index);
-			onResult(i == num);
+			responseCount++;
+			if (responseCount == num) ResetIndex(index);
+			onResult(responseCount == num);
 		});
 	}
 
@@ -277,10 +276,10 @@ public class NetManager
 	{
 		bestTimeHasDone = false;
 		IvyCloud.Instance.RequestCloudLeaderBoardsData(Global.RANK_DATA_SHORTTIME_NAME + index, begain, end, true, delegate(string json) {
-			SetFewestTimeRankInfo(json);
-			i++;
-			if (i == num) ResetIndex(index);
-			onResult(i == num);
+			SetBestTimeRankInfo(json);
+			responseCount++;
+			if (responseCount == num) ResetIndex(index);
+			onResult(responseCount == num);
 		});
 	}
 
@@ -388,7 +387,7 @@ public class NetManager
 		}
 	}
 	
-	private static void SetFewestTimeRankInfo(string json) {
+	private static void SetBestTimeRankInfo(string json) {
 		bestTimeHasDone = true;
 		if (string.Equals(json, "[]") || json == null)
 		{

@@ -12,7 +12,7 @@ public class SeqSinkAnchor : CardAnchor
     {
 
         // The effect only plays for a card coming from a different type of pile.
-        if (card.getAnchor() != null && card.getAnchor().anchorType != anchorType) action = new System.Action(playEffect);
+        if (card.getAnchor() != null && card.getAnchor().anchorType != anchorType) action = playEffect;
         // The effect is chosen by the suit of the first card put on the pile.
         if (cardCount < 1) addEffect(card.getSuit());
         base.addCard(card, action, 0);
@@ -20,14 +20,14 @@ public class SeqSinkAnchor : CardAnchor
         card.setHidden(false, false);
     }
 
-    void addEffect(int id)
+    void addEffect(int suit)
     {
         if (effect != null)
         {
             effect.transform.parent = null;
             effect.SetActive(false);
         }
-        effect = Global.effects[id];
+        effect = Global.effects[suit];
         effect.transform.SetParent(trans);
         effect.transform.localPosition = Vector3.zero;
         effect.transform.localScale = Vector3.one;

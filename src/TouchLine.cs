@@ -72,7 +72,7 @@ public class TouchLine {
             DestroyLineObjs();
         }
 
-        GameObject _lineObj = GameObject.Instantiate(lineOrigObj) as GameObject;
+        GameObject _lineObj = GameObject.Instantiate(lineOrigObj);
 
         _lineObj.name = "LineSeg" + lineSegIdx;
 

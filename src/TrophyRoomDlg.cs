@@ -66,8 +66,7 @@ public class TrophyRoomDlg : BaseUI
         preitem = item.id;
 
         int complete = item.data.count;
-        int login = complete;
-        int month = DateTime.DaysInMonth(item.data.year, item.data.month);
+        int daysInMonth = DateTime.DaysInMonth(item.data.year, item.data.month);
         int less;
 
         // less counts completions still needed for the next tier at 7, 14 or 28. For example, 10
@@ -93,11 +92,11 @@ public class TrophyRoomDlg : BaseUI
             less = 0;
         }
 
-        string cn = content.Get();
-        cn = cn.Replace("@1", login.ToString());
-        cn = cn.Replace("@2", month.ToString());
-        cn = cn.Replace("@3", less.ToString());
-        content.Text.text = cn;
+        string text = content.Get();
+        text = text.Replace("@1", complete.ToString());
+        text = text.Replace("@2", daysInMonth.ToString());
+        text = text.Replace("@3", less.ToString());
+        content.Text.text = text;
         content.gameObject.SetActive(true);
 
         monthTxt.key = ((Month)item.data.month).ToString();
@@ -111,7 +110,7 @@ public class TrophyRoomDlg : BaseUI
         AudioPlayer.instance.playSound(Global.GameSound.button.ToString());
         hide();
 
-        MsgFacade.sendMsg(MsgDefine.MsgID.ShowDailyDlg, (object)1);
+        MsgFacade.sendMsg(MsgDefine.MsgID.ShowDailyDlg, 1);
     }
 
     public void OnClose()

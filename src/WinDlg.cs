@@ -79,7 +79,7 @@ public class WinDlg : BasePopupUI
         AudioPlayer.instance.playSound(Global.GameSound.button.ToString());
         hide();
 
-        MsgFacade.sendMsg(MsgDefine.MsgID.ShowGameOptionDlg, (object)false);
+        MsgFacade.sendMsg(MsgDefine.MsgID.ShowGameOptionDlg, false);
     }
 
     public void onShare()

@@ -55,7 +55,7 @@ namespace XUtils
 
         public static GameObject instantiateUI(Object prefab, Transform parent)
         {
-            GameObject go = (Object.Instantiate(prefab)) as GameObject;
+            GameObject go = Object.Instantiate(prefab) as GameObject;
 
             // false keeps the prefab's local layout rather than its world position, as UI elements
             // need.
