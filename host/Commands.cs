@@ -263,10 +263,10 @@ namespace SolitaireHost
             string v;
             switch (c.getValue())
             {
-                case 1: v = "A"; break;
-                case 11: v = "J"; break;
-                case 12: v = "Q"; break;
-                case 13: v = "K"; break;
+                case Card.ACE: v = "A"; break;
+                case Card.JACK: v = "J"; break;
+                case Card.QUEEN: v = "Q"; break;
+                case Card.KING: v = "K"; break;
                 default: v = c.getValue().ToString(CultureInfo.InvariantCulture); break;
             }
             return v + "hsdc"[c.getSuit()];
@@ -284,7 +284,7 @@ namespace SolitaireHost
             {
                 CardAnchor a = s.Anchors[i];
                 int n = a.getCardCount();
-                if (i == 13 && n == 0) continue;
+                if (i == Rules.SolitaireRules.ANCHOR_COUNT && n == 0) continue;
                 b.Append(i.ToString().PadLeft(2)).Append(' ').Append(Kinds[i].PadRight(10)).Append(':');
                 if (i == 0)
                 {
@@ -308,8 +308,7 @@ namespace SolitaireHost
                 b.Append("hint: ").Append(p.promptFrom == s.Anchors[0] ? "draw from the stock" : "turn the waste back").Append('\n');
             else if (p.promptFrom != null && p.promptTo != null)
             {
-                int from = Array.IndexOf(s.Anchors, p.promptFrom);
-                b.Append("hint: ").Append(from).Append(" -> ").Append(Array.IndexOf(s.Anchors, p.promptTo));
+                b.Append("hint: ").Append(Array.IndexOf(s.Anchors, p.promptFrom)).Append(" -> ").Append(Array.IndexOf(s.Anchors, p.promptTo));
                 List<Card> cards = p.promptFrom.getAllCards();
                 if (p.promptCardIdx >= 0 && p.promptCardIdx < p.promptFrom.getCardCount())
                     b.Append(" (").Append(CardName(cards[p.promptCardIdx])).Append(')');

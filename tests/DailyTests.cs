@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using SolitaireHost;
 using UnityEngine;
 using UnityEngine.UI;
@@ -41,7 +40,7 @@ public class DailyTests : BoardTest
         Restart();
     }
 
-    static int Board(DateTime d) { return d.DayOfYear - 213; }      // the game's leaderboard index of a date
+    static int LeaderboardIndex(DateTime d) { return d.DayOfYear - 213; }      // the game's leaderboard index of a date
 
     static string MonthName(DateTime d) { return CultureInfo.InvariantCulture.DateTimeFormat.GetMonthName(d.Month); }
 
@@ -208,9 +207,9 @@ public class DailyTests : BoardTest
     public void WinningADailyGivesCrownsCountsTheCupSubmitsAndShowsTheVictory()
     {
         Player(d => { });
-        IvyCloud.AddOtherPlayer("Zed", "high_" + Board(Today), 999999);
-        IvyCloud.AddOtherPlayer("Zed", "few_" + Board(Today), 1);
-        IvyCloud.AddOtherPlayer("Zed", "short_" + Board(Today), 1);
+        IvyCloud.AddOtherPlayer("Zed", "high_" + LeaderboardIndex(Today), 999999);
+        IvyCloud.AddOtherPlayer("Zed", "few_" + LeaderboardIndex(Today), 1);
+        IvyCloud.AddOtherPlayer("Zed", "short_" + LeaderboardIndex(Today), 1);
         Assert.True(S.BottomPanel.redPoint.activeSelf);
         Run("click Daily", "click StartPlay");
         WinFromNearWin(() => S.DailyVictoryDlg.gameObject.activeSelf);
@@ -223,10 +222,10 @@ public class DailyTests : BoardTest
         Assert.Equal("999999", Txt("DailyVictoryDlg/BestScore"));
         Assert.Equal("1", Txt("DailyVictoryDlg/BestMoves"));
         Assert.Equal("00:01", Txt("DailyVictoryDlg/BestTime"));
-        Assert.Contains("\"s\":" + score, Own("high_" + Board(Today)));
-        Assert.Contains("\"s\":" + score, Own("first_" + Board(Today)));
-        Assert.Contains("\"s\":2}", Own("few_" + Board(Today)));       // a first result is sent
-        Assert.Contains("\"s\":5}", Own("short_" + Board(Today)));
+        Assert.Contains("\"s\":" + score, Own("high_" + LeaderboardIndex(Today)));
+        Assert.Contains("\"s\":" + score, Own("first_" + LeaderboardIndex(Today)));
+        Assert.Contains("\"s\":2}", Own("few_" + LeaderboardIndex(Today)));       // a first result is sent
+        Assert.Contains("\"s\":5}", Own("short_" + LeaderboardIndex(Today)));
 
         Assert.True(S.DailyDlg.gameObject.activeSelf);          // today: two crowns
         Assert.True(Shown(Cell(Today, Today.Day) + "/Solved/B") || Shown(Cell(Today, Today.Day) + "/SolveSelect/D"));
@@ -294,7 +293,7 @@ public class DailyTests : BoardTest
     {
         Start();
         IvyCloud.AddOtherPlayer("Bob");
-        int b = Board(Today);
+        int b = LeaderboardIndex(Today);
         IvyCloud.AddOtherPlayer("Zed", "high_" + b, 500);
         IvyCloud.AddOtherPlayer("Zed", "first_" + b, 300);
         IvyCloud.AddOtherPlayer("Zed", "few_" + b, 90);
@@ -435,10 +434,10 @@ public class DailyTests : BoardTest
         };
         win(Today.Day, 6);
         Assert.Equal(new[] { 2, 7, 1, 1 }, new[] { d.crowns[Today.Day - 1], d.count, d.cup, LocalDB.getDailyTotalCount() });
-        string first = Own("first_" + Board(Today));
+        string first = Own("first_" + LeaderboardIndex(Today));
         win(Today.Day, 7);                  // the same day again: no crown, count or first-game score
         Assert.Equal(new[] { 2, 7, 1, 1 }, new[] { d.crowns[Today.Day - 1], d.count, d.cup, LocalDB.getDailyTotalCount() });
-        Assert.Equal(first, Own("first_" + Board(Today)));
+        Assert.Equal(first, Own("first_" + LeaderboardIndex(Today)));
         win(other, 13);                     // another day: one crown
         Assert.Equal(new[] { 1, 14, 2 }, new[] { d.crowns[other - 1], d.count, d.cup });
         d.crowns[other - 1] = 0;

@@ -29,7 +29,7 @@ public class DialogTests : BoardTest
         for (int i = 0; i < 13; i++) while (Anchor(i).getCardCount() > 0) cards.Add(Anchor(i).popCard());
         foreach (Card c in cards.OrderBy(c => c.getValue()))
         {
-            bool last = !all && c.getValue() == 13 && c.getSuit() == Card.CLUBS;
+            bool last = !all && c.getValue() == Card.KING && c.getSuit() == Card.CLUBS;
             c.setHidden(last);
             (last ? Anchor(0) : Anchor(2 + c.getSuit())).addCard(c, null, 0);
         }

@@ -1,7 +1,6 @@
 // Shared start for the tests: each test gets its own SOLITAIRE_DATA folder, the static state the
 // scripts keep is put back as a fresh process has it, and the host's scene is built and driven.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using SolitaireHost;
