@@ -1060,7 +1060,7 @@ public class Game : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IBegi
         cardAnchors[anchorIdx].resetAllCardsSibling();
     }
     public void resetAnchorSibling(CardAnchor anchor) {
-        cardAnchors[getAnchorIdx(anchor)].resetAllCardsSibling();
+        resetAnchorSibling(getAnchorIdx(anchor));
     }
 
 
